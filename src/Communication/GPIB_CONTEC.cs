@@ -48,15 +48,15 @@ namespace Communication
 
 			// delim codes sent to the driver are 0 for none, 1 for LF, 2 for CR and 3 for CR+LF;
 			// any unknown terminator is treated as none.
-			if (term == Comm.TERM_STR[(int)GPIB_TERM.LF])	//LF
+			if (term == Comm.TERM_STR[(int)Comm.TERM.LF])	//LF
 			{
 				delim = 1;
 			}
-			else if (term == Comm.TERM_STR[(int)GPIB_TERM.CR])	//CR
+			else if (term == Comm.TERM_STR[(int)Comm.TERM.CR])	//CR
 			{
 				delim = 2;
 			}
-			else if (term == Comm.TERM_STR[(int)GPIB_TERM.CRLF])	//CR+LF
+			else if (term == Comm.TERM_STR[(int)Comm.TERM.CRLF])	//CR+LF
 			{
 				delim = 3;
 			}
@@ -529,15 +529,15 @@ namespace Communication
 			use_eoi = eoi;
 			init_dcl = dcl;
 
-			if (term == Comm.TERM_STR[(int)GPIB_TERM.LF])	//LF
+			if (term == Comm.TERM_STR[(int)Comm.TERM.LF])	//LF
 			{
 				delim = 1;
 			}
-			else if (term == Comm.TERM_STR[(int)GPIB_TERM.CR])	//CR
+			else if (term == Comm.TERM_STR[(int)Comm.TERM.CR])	//CR
 			{
 				delim = 2;
 			}
-			else if (term == Comm.TERM_STR[(int)GPIB_TERM.CRLF])	//CR+LF
+			else if (term == Comm.TERM_STR[(int)Comm.TERM.CRLF])	//CR+LF
 			{
 				delim = 3;
 			}

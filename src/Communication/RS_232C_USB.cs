@@ -86,7 +86,7 @@ namespace Communication
             int retryNum = 10;
  
             // ボーレート
-            if ( StringExtensions.TryParse.StringToValue(speed, out double value, defaultSpeed) )
+            if ( StringExtensions.TryParse.StringToValue(speed, out double value) )
             {
                 // The rounded value is truncated by the int cast below. If parsing reports
                 // failure, the method returns false without creating a port, and any earlier

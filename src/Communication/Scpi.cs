@@ -22,7 +22,7 @@ namespace Communication
     /// registers, and the pending receive text.
     /// </summary>
     [Serializable]
-    public class Scpi
+    public partial class Scpi
     {
         /// <summary>
         /// SCPIコマンド

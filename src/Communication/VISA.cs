@@ -17,7 +17,7 @@ using System.Windows.Forms;
 
 namespace Communication
 {
-	class VISA : Comm
+	partial class VISA : Comm
 	{
 		/// <summary>
 		/// COM objects owned by this instance, released and set to null by CloseInterface or by a

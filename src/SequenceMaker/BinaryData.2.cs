@@ -1,6 +1,7 @@
 /*
  * Wraps a byte array with a separate count. Nothing keeps Length in step with Data.Length, so both
- * must be set together; the default is a null array with length 0.
+ * must be set together; the properties and the default (a null array with length 0) are in
+ * BinaryData.cs.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -15,17 +16,7 @@ namespace SequenceMaker {
 #endregion
 
 #region "class"
-    [ComVisible(true)]
-    public class BinaryData : IBinaryData {
-        public Byte[] Data { get; set; }
-        public int Length { get; set; }
-
-        public BinaryData() {
-            Data = null;
-            Length = 0;
-        }
-
-        [ComVisible(false)]
+    public partial class BinaryData : IBinaryData {
         public BinaryData(Byte[] data, int length) {
             this.Data = data;
             this.Length = length;

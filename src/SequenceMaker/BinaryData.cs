@@ -6,7 +6,7 @@ namespace SequenceMaker
     [System.Serializable]
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class BinaryData : IBinaryData
+    public partial class BinaryData : IBinaryData
     {
         private byte[] _Data;
         private int _Length;

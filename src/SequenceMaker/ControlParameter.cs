@@ -1,7 +1,6 @@
 /*
- * Holds the run-control settings (a timeout, a wait and a repeat count) with COM-creatable
- * defaults of 10, 0 and 1, while the full constructor is hidden from COM so only .NET code can use
- * it.
+ * The run-control settings (a timeout, a wait and a repeat count) as COM sees them, and the full
+ * constructor for .NET code; the properties and defaults are in Parameter.cs.
  */
 using System.Runtime.InteropServices;
 
@@ -16,19 +15,7 @@ namespace SequenceMaker {
 #endregion
 
 #region "class"
-    [ComVisible(true)]
-    public class ControlParameter : IControlParameter {
-        public double Timeout { get; set; }
-        public double Wait { get; set; }
-        public int RepeatNum { get; set; }
-
-        public ControlParameter() {
-            Timeout = 10;
-            Wait = 0;
-            RepeatNum = 1;
-        }
-
-        [ComVisible(false)]
+    public partial class ControlParameter : IControlParameter {
         public ControlParameter(
             double timeout,
             double wait,

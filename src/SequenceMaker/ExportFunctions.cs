@@ -437,7 +437,7 @@ namespace SequenceMaker
                         var boardId = int.Parse(Properties.Settings.Default.InterfaceGpibContecBoardId[interfaceNo - 1]);
                         // For WDM, the configured board id is turned into a device id through the
                         // driver search. The raw board id is not used as the address.
-                        if (searchGpib.SearchDriverNo(boardId, out var gpibDeviceId))
+                        if (searchGpib.SearchDriverNo(boardId, out string gpibDeviceId))
                         {
                             // アドレス配置
                             address = gpibDeviceId;

@@ -1,3 +1,9 @@
+/*
+ * Runs another program to completion, capturing its standard output and exit code, and can kill it
+ * or check beforehand whether a name resolves to a file. One Process object is created per
+ * instance and reused by every Exec call, so StandardOutputString and ExitCode describe the latest
+ * run. ExecAsync only moves Exec onto a thread-pool thread.
+ */
 using SequenceMaker.Properties;
 using System;
 using System.ComponentModel;

@@ -12,9 +12,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using SequenceMaker.Camera;
-using SequenceMaker.Communication;
-using SequenceMaker.Io;
+using Camera;
+using Communication;
+using Io;
 
 namespace SequenceMaker
 {

@@ -99,6 +99,7 @@ namespace SequenceMaker {
         bool GpibContecDcl { get; set; }
         bool GpibContecEoi { get; set; }
         string VisaAddress { get; set; }
+        bool VisaDcl { get; set; }
         bool VisaEom { get; set; }
         /// <summary>
         /// A generic list cannot be marshaled to COM, so COM clients use GetVirtualCommand(index)
@@ -111,72 +112,11 @@ namespace SequenceMaker {
 #endregion
 
 #region "class"
-    [ComVisible(true)]
-    public class InterfaceParameter : IInterfaceParameter {
-        public int InterfaceType { get; set; }
-        public int Terminator { get; set; }
-        public int Charset { get; set; }
-        public string RsComPort { get; set; }
-        public int RsSpeed { get; set; }
-        public int RsData { get; set; }
-        public int RsParity { get; set; }
-        public int RsStopBits { get; set; }
-        public bool RsFlowXon { get; set; }
-        public bool RsFlowRts { get; set; }
-        public bool RsFlowDsr { get; set; }
-        public string LanIp { get; set; }
-        public int LanPort { get; set; }
-        public int GpibNiBoardId { get; set; }
-        public int GpibNiAddress { get; set; }
-        public bool GpibNiDcl { get; set; }
-        public bool GpibNiEoi { get; set; }
-        public int GpibContecBoardId { get; set; }
-        public int GpibContecAddress { get; set; }
-        public bool GpibContecDcl { get; set; }
-        public bool GpibContecEoi { get; set; }
-        public string VisaAddress { get; set; }
-        public bool VisaEom { get; set; }
-        public List<VirtualCommand> VirtualCommand { get; set; }
-        public bool VirtualScpi { get; set; }
-
-        public InterfaceParameter() {
-            // Starts as NONE, the value the header table gives for an unused interface.
-            InterfaceType = (int)INTERFACE_TYPE.NONE;
-            Terminator = (int)INTERFACE_TERMINATOR.CRLF;
-            Charset = (int)INTERFACE_CHARSET.UTF8;
-            RsComPort = "COM1";
-            // Together with the next three lines this gives 115200 baud, 8 data bits, no parity
-            // and one stop bit, with all flow control off.
-            RsSpeed = 115200;
-            RsData = 8;
-            RsParity = (int)INTERFACE_PARITY.NONE;
-            RsStopBits = (int)INTERFACE_STOPBITS.ONE;
-            RsFlowXon = false;
-            RsFlowRts = false;
-            RsFlowDsr = false;
-            // Loopback address, so by default a LAN link points at this machine on port 10001.
-            LanIp = "127.0.0.1";
-            LanPort = 10001;
-            GpibNiBoardId = 0;
-            // GPIB address 1 on board 0, the same for both GPIB drivers.
-            GpibNiAddress = 1;
-            GpibNiDcl = false;
-            GpibNiEoi = false;
-            GpibContecBoardId = 0;
-            GpibContecAddress = 1;
-            GpibContecDcl = false;
-            GpibContecEoi = false;
-            VisaAddress = "VisaAddress";
-            VisaEom = false;
-            // Starts empty, so GetVirtualCommand throws for any index until entries are added.
-            VirtualCommand = new List<VirtualCommand>();
-            VirtualScpi = false;
-        }
+    public partial class InterfaceParameter : IInterfaceParameter {
         /// <summary>
-        /// Hidden from COM; the virtualCommand list is stored by reference, not copied, and null is
+        /// For .NET code; the virtualCommand list is stored by reference, not copied, and null is
         /// accepted, which makes later GetVirtualCommand calls throw.
         /// </summary>
-        [ComVisible(false)]
         public InterfaceParameter(
             int interfaceType,
             int terminator,
@@ -231,14 +171,6 @@ namespace SequenceMaker {
             this.VirtualScpi = virtualScpi;
         }
 
-        /// <summary>
-        /// Returns the stored object itself, so a caller that changes its Command or Response
-        /// changes the list entry; an index outside 0 to Count-1 throws
-        /// ArgumentOutOfRangeException.
-        /// </summary>
-        public VirtualCommand GetVirtualCommand(int index) {
-            return VirtualCommand[index];
-        }
     }
 #endregion
 }

@@ -1,9 +1,8 @@
 /*
  * Holds the tool's option flags and text settings in an object that COM hosts can create and edit.
- * The interface fixes what COM clients see, and the class implements it with auto-properties. The
- * parameterless constructor turns every flag off and leaves every string empty, except the
- * exponent format and the three delimiters. COM clients reach SeparateDelimiter by index through
- * GetSeparateDelimiter and SetSeparateDelimiter.
+ * The interface fixes what COM clients see; the properties and the parameterless constructor are in
+ * Parameter.cs. COM clients reach SeparateDelimiter by index through GetSeparateDelimiter and
+ * SetSeparateDelimiter.
  */
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -40,49 +39,11 @@ namespace SequenceMaker {
 #endregion
 
 #region "class"
-    [ComVisible(true)]
-    public class OptionParameter : IOptionParameter {
-        // option setting
-        public bool SendCheck { get; set; }
-        public bool NotOverWriteMsg { get; set; }
-        public bool NotEndMsg { get; set; }
-        public bool TimeLog { get; set; }
-        public bool CommTimeLog { get; set; }
-        public bool OverWrite { get; set; }
-        public bool SeparateComma { get; set; }
-        public string ExponentFormat { get; set; }
-        public List<string> SeparateDelimiter { get; set; }
-        public string LineAccessToken { get; set; }
-        public string ContecDigitalIoDeviceName { get; set; }
-
-        // caution setting
-        public bool CameraEnable { get; set; }
-        public string CameraDeviceName { get; set; }
-
-        // constructor
-        public OptionParameter() {
-            SendCheck = false;
-            NotOverWriteMsg = false;
-            NotEndMsg = false;
-            TimeLog = false;
-            CommTimeLog = false;
-            OverWrite = false;
-            SeparateComma = false;
-            // A .NET custom numeric format with two sections split by ';': the first applies to
-            // positive values and zero, the second to negative values.
-            ExponentFormat = "+#E+##;-#E-##";
-            // Exactly three entries, so valid indexes for the delimiter methods are 0 to 2.
-            SeparateDelimiter = new List<string> { ";", ";", ";" };
-            LineAccessToken = "";
-            ContecDigitalIoDeviceName = "";
-            CameraEnable = false;
-            CameraDeviceName = "";
-        }
+    public partial class OptionParameter : IOptionParameter {
         /// <summary>
-        /// Hidden from COM, which creates objects only through the parameterless constructor; the
+        /// For .NET code; COM creates objects only through the parameterless constructor. The
         /// given list is stored as it is, not copied, so later edits to it show here.
         /// </summary>
-        [ComVisible(false)]
         public OptionParameter(
             bool sendCheck,
             bool notOverWriteMsg,
@@ -112,19 +73,6 @@ namespace SequenceMaker {
             CameraEnable = cameraEnable;
             CameraDeviceName = cameraDeviceName;
         }
-
-        // get function
-        public string GetSeparateDelimiter(int index) {
-            return SeparateDelimiter[index];
-        }
-        /// <summary>
-        /// Replaces an existing entry only: an index outside the list throws
-        /// ArgumentOutOfRangeException rather than adding a new one.
-        /// </summary>
-        public void SetSeparateDelimiter(int index, string delimiter) {
-            SeparateDelimiter[index] = delimiter;
-        }
-
     }
 #endregion
 }

@@ -8,7 +8,7 @@ namespace SequenceMaker
     // ReSharper disable once InconsistentNaming
     // VSTOのアクティベーション時に登録されるんだと思うが明示的にしないとエラーになる
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class ControlParameter : IControlParameter
+    public partial class ControlParameter : IControlParameter
     {
         /* 公開プロパティ */
         public double Timeout
@@ -72,7 +72,7 @@ namespace SequenceMaker
     // ReSharper disable once InconsistentNaming
     // VSTOのアクティベーション時に登録されるんだと思うが明示的にしないとエラーになる
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class OptionParameter : IOptionParameter
+    public partial class OptionParameter : IOptionParameter
     {
         /* 公開プロパティ */
         public bool SendCheck
@@ -257,7 +257,7 @@ namespace SequenceMaker
     // ReSharper disable once InconsistentNaming
     // VSTOのアクティベーション時に登録されるんだと思うが明示的にしないとエラーになる
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class VirtualCommand : IVirtualCommand
+    public partial class VirtualCommand : IVirtualCommand
     {
         /* 公開プロパティ */
         public string Command

@@ -10,7 +10,6 @@
  */
 using System;
 using System.ComponentModel;
-using Brilavel.Util;
 using Microsoft.Office.Tools.Ribbon;
 using StringExtensions;
 

@@ -16,7 +16,7 @@ namespace SequenceMaker
     [Serializable]
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class InterfaceParameter : IInterfaceParameter
+    public partial class InterfaceParameter : IInterfaceParameter
     {
         private int _InterfaceType;
         private int _Terminator;
@@ -337,7 +337,7 @@ namespace SequenceMaker
     [Serializable]
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class SequenceMakerParameter : ISequenceMakerParameter
+    public partial class SequenceMakerParameter : ISequenceMakerParameter
     {
         private ControlParameter _ControlParameter;
         private OptionParameter _OptionParameter;
@@ -441,38 +441,6 @@ namespace SequenceMaker
             for (int i = 0; i < InterfaceParameter.Count; i++) {
                 InterfaceParameter[i].InitializeVirtualCommand();
             }
-        }
-    }
-
-    // バイナリデータのクラス
-    [Serializable]
-    [System.Runtime.InteropServices.ComVisibleAttribute(true)]
-    [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class BinaryData : IBinaryData
-    {
-        private byte[] _Data;
-        private int _Length;
-
-        public byte[] Data
-        {
-            set { _Data = value; }
-            get { return _Data; }
-        }
-
-        /// <summary>
-        /// Set independently of Data, and nothing here keeps the two in step, so Length need not
-        /// equal Data.Length.
-        /// </summary>
-        public int Length
-        {
-            set { _Length = value; }
-            get { return _Length; }
-        }
-
-        public BinaryData()
-        {
-            Data = null;
-            Length = 0;
         }
     }
 }

@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using SequenceMaker.Properties;
-using static SequenceMaker.StringExtensions.StringExtensions;
+using StringExtensions;
 
 namespace SequenceMaker
 {
@@ -96,7 +96,7 @@ namespace SequenceMaker
         public void LoadSettings( int ifid )
         {
             // The slot is shown 1-based: ifid 0 gives "#1".
-            groupBoxInterface.Text = Resources.InterfaceLabel + " #" + ValueToString(ifid + 1, "G");
+            groupBoxInterface.Text = Resources.InterfaceLabel + " #" + (ifid + 1).ValueToString("G");
 
             // Stored values are combo indexes as text, so a non-numeric entry makes int.Parse
             // throw, and an index past the item count throws when assigned.

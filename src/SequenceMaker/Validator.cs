@@ -23,7 +23,7 @@ namespace SequenceMaker
             // not IFT_NONE.
             for (int ifcNo = 0; ifcNo < 12; ifcNo++)
             {
-                if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) != (int)InterfaceClient.InterfaceClientType.IFT_NONE)
+                if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) != (int)INTERFACE_TYPE.NONE)
                 {
                     break;
                 }
@@ -43,7 +43,7 @@ namespace SequenceMaker
             // lowest-numbered link that fails.
             for (int ifcNo = 0; ifcNo < 12; ifcNo++)
             {
-                if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)InterfaceClient.InterfaceClientType.IFT_RS)
+                if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)INTERFACE_TYPE.RS_USB)
                 {
                     // A serial link cannot be used when no COM port was found, whatever port
                     // number is saved.
@@ -64,7 +64,7 @@ namespace SequenceMaker
                     }
 
                 }
-                else if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)InterfaceClient.InterfaceClientType.IFT_LAN)
+                else if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)INTERFACE_TYPE.LAN)
                 {
                     if (!IsLanIPOK(ifcNo, Properties.Settings.Default.InterfaceLanIp[ifcNo]))
                     {
@@ -76,15 +76,15 @@ namespace SequenceMaker
                         return result;
                     }
                 }
-                else if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)InterfaceClient.InterfaceClientType.IFT_GPIB_NI)
+                else if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)INTERFACE_TYPE.GPIB_NI)
                 {
                     // IFT_GPIB_NI は通信の開始による検証のため、ここでは未チェック
                 }
-                else if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)InterfaceClient.InterfaceClientType.IFT_GPIB_CONTEC)
+                else if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)INTERFACE_TYPE.GPIB_CONTEC)
                 {
                     // IFT_GPIB_CONTEC は通信の開始による検証のため、ここでは未チェック
                 }
-                else if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)InterfaceClient.InterfaceClientType.IFT_VISA)
+                else if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)INTERFACE_TYPE.VISA)
                 {
                     // IFT_VISA はここでは未チェック
                 }
@@ -214,8 +214,8 @@ namespace SequenceMaker
             {
                 for (k = i + 1; k < 12; k++)
                 {
-                    if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)InterfaceClient.InterfaceClientType.IFT_RS &&
-                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)InterfaceClient.InterfaceClientType.IFT_RS)
+                    if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)INTERFACE_TYPE.RS_USB &&
+                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)INTERFACE_TYPE.RS_USB)
                     {
                         // Port strings are compared as text, so two spellings of the same port are
                         // not seen as equal.
@@ -225,12 +225,12 @@ namespace SequenceMaker
                             goto NG;
                         }
                     }
-                    else if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)InterfaceClient.InterfaceClientType.IFT_LAN &&
-                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)InterfaceClient.InterfaceClientType.IFT_LAN)
+                    else if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)INTERFACE_TYPE.LAN &&
+                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)INTERFACE_TYPE.LAN)
                     {
                     }
-                    else if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)InterfaceClient.InterfaceClientType.IFT_GPIB_NI &&
-                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)InterfaceClient.InterfaceClientType.IFT_GPIB_NI)
+                    else if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)INTERFACE_TYPE.GPIB_NI &&
+                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)INTERFACE_TYPE.GPIB_NI)
                     {
                         // A GPIB clash needs both board and address to match; the same address on
                         // different boards is allowed.
@@ -241,8 +241,8 @@ namespace SequenceMaker
                             goto NG;
                         }
                     }
-                    else if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)InterfaceClient.InterfaceClientType.IFT_GPIB_CONTEC &&
-                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)InterfaceClient.InterfaceClientType.IFT_GPIB_CONTEC)
+                    else if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)INTERFACE_TYPE.GPIB_CONTEC &&
+                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)INTERFACE_TYPE.GPIB_CONTEC)
                     {
                         if (Properties.Settings.Default.InterfaceGpibContecBoardId[i] == Properties.Settings.Default.InterfaceGpibContecBoardId[k] &&
                             Properties.Settings.Default.InterfaceGpibContecAddress[i] == Properties.Settings.Default.InterfaceGpibContecAddress[k])
@@ -251,8 +251,8 @@ namespace SequenceMaker
                             goto NG;
                         }
                     }
-                    else if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)InterfaceClient.InterfaceClientType.IFT_VISA &&
-                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)InterfaceClient.InterfaceClientType.IFT_VISA)
+                    else if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)INTERFACE_TYPE.VISA &&
+                        int.Parse(Properties.Settings.Default.Interface[k]) == (int)INTERFACE_TYPE.VISA)
                     {
                         if (Properties.Settings.Default.InterfaceVisaAddress[i] == Properties.Settings.Default.InterfaceVisaAddress[k])
                         {
@@ -332,7 +332,7 @@ namespace SequenceMaker
             bool result = false;
 
             double v;
-            if (TryParse.StringToValue(val, out v, NumberStyles.NumberStyle1))
+            if (TryParse.StringToValue(val, out v, 1))
             {
                 v = Tools.Round(v);
                 // Text that fails to parse as a number fails the check and is never cast.

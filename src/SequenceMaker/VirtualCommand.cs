@@ -1,7 +1,7 @@
 /*
  * Pairs a command string with the response to give for it, the entries kept in an interface's
- * VirtualCommand list. Both default to empty strings, and the two-argument constructor is hidden
- * from COM.
+ * VirtualCommand list. The properties and defaults are in Parameter.cs; the two-argument constructor
+ * is for .NET code.
  */
 using System.Runtime.InteropServices;
 
@@ -16,17 +16,7 @@ namespace SequenceMaker {
 #endregion
 
 #region "class"
-    [ComVisible(true)]
-    public class VirtualCommand : IVirtualCommand {
-        public string Command { get; set; }
-        public string Response { get; set; }
-
-        public VirtualCommand() {
-            Command = "";
-            Response = "";
-        }
-
-        [ComVisible(false)]
+    public partial class VirtualCommand : IVirtualCommand {
         public VirtualCommand(string command, string response) {
             this.Command = command;
             this.Response = response;

@@ -6,7 +6,7 @@ namespace Io
     /// <summary>
     /// DIO CONTEC 介面
     /// </summary>
-    public class DIO_CONTEC
+    public partial class DIO_CONTEC
     {
         /// <summary>
         /// DeviceId stays -1 until OpenDevice succeeds and is set back to -1 by CloseDevice, so I/O

@@ -359,7 +359,7 @@ namespace SequenceMaker
 
             // This looks up the drop-down item whose label equals the stored COM port and selects
             // it.
-            if (((RibbonDropDown)dropDownRsComports[interfaceNumber]).Items.Count >= 0)
+            if (((RibbonDropDown)dropDownRsComports[interfaceNumber]).Items.Count > 0)
             {
                 int i;
                 // When the loop ends without a match, i equals Items.Count, which is the test that

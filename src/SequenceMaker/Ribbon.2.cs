@@ -488,6 +488,8 @@ namespace SequenceMaker
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(VirtualInterfaceConfig));
+                // The settings folder may not exist yet when nothing has been saved there.
+                Directory.CreateDirectory(Path.GetDirectoryName(virtualInterfaceConfigFilename));
 
                 // The false argument overwrites the file instead of appending, and the file is
                 // written as UTF-8 without a byte order mark.

@@ -301,6 +301,7 @@ namespace SequenceMaker
             this.SequenceMaker.Groups.Add(this.groupInterval);
             this.SequenceMaker.Groups.Add(this.groupTool);
             this.SequenceMaker.Groups.Add(this.groupHelp);
+            this.SequenceMaker.Label = "SequenceMaker";
             this.SequenceMaker.Name = "SequenceMaker";
             // groupControl
             this.groupControl.Items.Add(this.editBoxTimeout);

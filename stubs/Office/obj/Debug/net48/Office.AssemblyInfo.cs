@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Office")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+5e20a9db9a79354154c9a5d483f23bb11d71439a")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+4c5e155cccb4d48cf34275e5cd9055c73ea3c890")]
 [assembly: System.Reflection.AssemblyProductAttribute("Office")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Office")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

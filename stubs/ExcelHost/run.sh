@@ -1,0 +1,20 @@
+#!/usr/bin/env bash
+# Starts the add-in in the Excel stand-in: builds what it needs, starts an X display when there is
+# none, and runs the host on the given workbook (.xlsx) or folder (a new book), reading actions
+# from standard input. The host runs in the folder given by SEQUENCEMAKER_WORKDIR (default: a
+# folder "work" beside this script), where the driver files and serial links stand.
+set -euo pipefail
+here="$(cd "$(dirname "$0")" && pwd)"
+book="$(realpath -m "${1:?usage: run.sh BOOK.xlsx|FOLDER [--lang ID]}")"
+shift
+dotnet build -v q -nologo "$here/ExcelHost.csproj" >&2
+if [ -z "${DISPLAY:-}" ]; then
+  export DISPLAY=:98
+  if ! xdpyinfo >/dev/null 2>&1; then Xvfb "$DISPLAY" -screen 0 1280x1024x24 >/dev/null 2>&1 & fi
+  sleep 1
+fi
+export MONO_IOMAP=all
+work="${SEQUENCEMAKER_WORKDIR:-$here/work}"
+mkdir -p "$work"
+cd "$work"
+exec mono "$here/bin/Debug/net48/ExcelHost.exe" "$book" "$@"

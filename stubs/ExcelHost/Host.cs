@@ -60,7 +60,10 @@ namespace ExcelHost
             Form form = OpenDialogs.LastOrDefault(f => f.Modal);
             string press;
             if (form == null || !Presses.TryDequeue(out press)) return;
-            string text = form.Text + ": " + string.Join(" ", Controls(form).Where(c => !(c is Button) && !string.IsNullOrEmpty(c.Text)).Select(c => c.Text));
+            // Mono's message box draws its text itself and keeps it in a field.
+            FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+            string text = form.Text + ": " + (message != null ? (string)message.GetValue(form) : string.Join(" ", Controls(form).Where(c => !(c is Button) && !string.IsNullOrEmpty(c.Text)).Select(c => c.Text)));
+            text = text.Replace("\r", "").Replace("\n", " ");
             Dialogs.Add(text.Trim());
             Console.WriteLine("dialog " + text.Trim() + " -> " + press);
             Button button = Controls(form).OfType<Button>().FirstOrDefault(b => string.Equals(b.Text.Replace("&", ""), press, StringComparison.OrdinalIgnoreCase));
@@ -130,7 +133,7 @@ namespace ExcelHost
             var sb = new StringBuilder();
             foreach (var row in range.Cells.Rows())
             {
-                sb.AppendLine(string.Join("\t", row.Cells(1, range.Cells.ColumnCount()).Select(c => c.GetFormattedString())));
+                sb.AppendLine(string.Join("\t", row.Cells(1, range.Cells.ColumnCount()).Select(ExcelStub.Range.Format)));
             }
             return sb.ToString();
         }

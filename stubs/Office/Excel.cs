@@ -280,7 +280,7 @@ namespace ExcelStub
         public int Count { get { return Cells.RowCount() * Cells.ColumnCount(); } }
         public int Row { get { return Cells.RangeAddress.FirstAddress.RowNumber; } }
         public int Column { get { return Cells.RangeAddress.FirstAddress.ColumnNumber; } }
-        public string Address { get { return "'" + Sheet.Name + "'!" + Cells.RangeAddress.ToStringRelative(); } }
+        public string Address { get { return "'" + Sheet.Name + "'!" + (Count == 1 ? Cells.RangeAddress.FirstAddress.ToStringRelative() : Cells.RangeAddress.ToStringRelative()); } }
         public double Left { get { return Enumerable.Range(1, Column - 1).Sum(c => Sheet.Sheet.Column(c).Width * 5.25 + 3.75); } }
         public double Top { get { return Enumerable.Range(1, Row - 1).Sum(r => Sheet.Sheet.Row(r).Height); } }
 
@@ -316,7 +316,19 @@ namespace ExcelStub
 
         public dynamic Value { get { return Values(false); } set { SetValues(value); } }
         public dynamic Value2 { get { return Values(true); } set { SetValues(value); } }
-        public dynamic Text { get { return First.GetFormattedString(); } }
+        public dynamic Text { get { return Format(First); } }
+
+        /// <summary>A cell's value as Excel shows it with its number format.</summary>
+        public static string Format(IXLCell cell)
+        {
+            object v = CellValue(cell, true);
+            string format = cell.Style.NumberFormat.Format;
+            if (v is double && format != "" && format != "General" && format != "@")
+            {
+                return new ExcelNumberFormat.NumberFormat(format).Format(v, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            return v is double ? ((double)v).ToString(System.Globalization.CultureInfo.InvariantCulture) : cell.GetFormattedString();
+        }
         public dynamic NumberFormat
         {
             get { return First.Style.NumberFormat.Format; }
@@ -363,7 +375,7 @@ namespace ExcelStub
             var found = Cells.CellsUsed().Where(c =>
             {
                 object v = CellValue(c, false);
-                string text = v == null ? "" : (v is double ? c.GetFormattedString() : v.ToString());
+                string text = v == null ? "" : (v is double ? Format(c) : v.ToString());
                 return whole ? string.Equals(text, what, StringComparison.OrdinalIgnoreCase) : text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0;
             }).OrderBy(c => c.Address.RowNumber).ThenBy(c => c.Address.ColumnNumber).ToList();
             if (found.Count == 0) return null;

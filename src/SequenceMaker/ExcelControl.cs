@@ -267,6 +267,7 @@ namespace SequenceMaker
                             devno = Properties.Settings.Default.InterfaceVisaAddress[i];
                             spdno = "";
                             eomflag = bool.Parse(Properties.Settings.Default.InterfaceVisaEom[i]);
+                            dclflag = bool.Parse(Properties.Settings.Default.InterfaceVisaDcl[i]);
                             ret = Communication.VISA.IsValid();
                             break;
                         case INTERFACE_TYPE.VIRTUAL:
@@ -295,7 +296,7 @@ namespace SequenceMaker
                                 }
                                 else if (itf == (int)INTERFACE_TYPE.VISA) // VISA.
                                 {
-                                    isopen[i] = intf[i].OpenInterface(devno, spdno, term, charset, eomflag);
+                                    isopen[i] = intf[i].OpenInterface(devno, spdno, term, charset, eomflag, dclflag);
                                 }
                                 else if (itf == (int)INTERFACE_TYPE.VIRTUAL) // VIRTUAL.
                                 {
@@ -866,12 +867,12 @@ namespace SequenceMaker
         {
             bool completed = false;
 
-            isSingleStart = single;
             if (isstart)
             {
                 // 実行中
                 return;
             }
+            isSingleStart = single;
             // The flag is set before any setup, so a second Start call during the run returns at
             // once. It is cleared on every exit path.
             isstart = true;

@@ -461,6 +461,7 @@ namespace SequenceMaker
                     address = Properties.Settings.Default.InterfaceVisaAddress[interfaceNo - 1];
                     port = "";
                     eom = bool.Parse(Properties.Settings.Default.InterfaceVisaEom[interfaceNo - 1]);
+                    dcl = bool.Parse(Properties.Settings.Default.InterfaceVisaDcl[interfaceNo - 1]);
                     // ドライバChk
                     if (!Communication.VISA.IsValid())
                     {
@@ -493,7 +494,7 @@ namespace SequenceMaker
                 }
                 else if (type == (int)INTERFACE_TYPE.VISA)
                 {
-                    IsOpen[interfaceNo - 1] = Interface[interfaceNo - 1].OpenInterface(address, port, term, charset, eom);
+                    IsOpen[interfaceNo - 1] = Interface[interfaceNo - 1].OpenInterface(address, port, term, charset, eom, dcl);
                 }
                 else if (type == (int)INTERFACE_TYPE.VIRTUAL)
                 {

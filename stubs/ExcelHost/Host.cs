@@ -25,7 +25,7 @@ namespace ExcelHost
         public readonly ExcelApplication Application = new ExcelApplication();
         public readonly SequenceMaker.ThisAddIn AddIn;
         public readonly RibbonBase Ribbon;
-        /// <summary>Answers for the dialogs to come, in order; "OK", "Cancel", or a button's text.</summary>
+        /// <summary>Actions on the dialogs to come, in order ("press OK", "enter NAME TEXT", "fill ROW COLUMN TEXT").</summary>
         public readonly ConcurrentQueue<string> Presses = new ConcurrentQueue<string>();
         /// <summary>What each dialog said when it was answered.</summary>
         public readonly List<string> Dialogs = new List<string>();
@@ -55,20 +55,45 @@ namespace ExcelHost
         /// <summary>Marks a modeless window (such as the command monitor) as one no press goes to.</summary>
         public void Keep(Form form) { known.Add(form); }
 
+        /// <summary>
+        /// Carries out the queued dialog actions on the modal dialog that is open: "press BUTTON"
+        /// clicks a button (closing the dialog), "enter NAME TEXT" types into a box or ticks a check
+        /// box, "fill ROW COLUMN TEXT" types into a grid cell.
+        /// </summary>
         private void AnswerDialog()
         {
             Form form = OpenDialogs.LastOrDefault(f => f.Modal);
-            string press;
-            if (form == null || !Presses.TryDequeue(out press)) return;
-            // Mono's message box draws its text itself and keeps it in a field.
-            FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-            string text = form.Text + ": " + (message != null ? (string)message.GetValue(form) : string.Join(" ", Controls(form).Where(c => !(c is Button) && !string.IsNullOrEmpty(c.Text)).Select(c => c.Text)));
-            text = text.Replace("\r", "").Replace("\n", " ");
-            Dialogs.Add(text.Trim());
-            Console.WriteLine("dialog " + text.Trim() + " -> " + press);
-            Button button = Controls(form).OfType<Button>().FirstOrDefault(b => string.Equals(b.Text.Replace("&", ""), press, StringComparison.OrdinalIgnoreCase));
-            if (button != null) button.PerformClick();
-            else form.DialogResult = press.Equals("OK", StringComparison.OrdinalIgnoreCase) ? DialogResult.OK : DialogResult.Cancel;
+            string action;
+            while (form != null && Presses.TryDequeue(out action))
+            {
+                string[] words = action.Split(new[] { ' ' }, 3);
+                if (words[0] == "enter")
+                {
+                    Control control = Controls(form).First(c => c.Name == words[1]);
+                    string value = words.Length > 2 ? words[2] : "";
+                    if (control is CheckBox) ((CheckBox)control).Checked = value == "on";
+                    else if (control is ComboBox && ((ComboBox)control).DropDownStyle == ComboBoxStyle.DropDownList) ((ComboBox)control).SelectedItem = ((ComboBox)control).Items.Cast<object>().First(i => i.ToString() == value);
+                    else control.Text = value;
+                    continue;
+                }
+                if (words[0] == "fill")
+                {
+                    string[] cell = action.Split(new[] { ' ' }, 4);
+                    Controls(form).OfType<DataGridView>().First().Rows[int.Parse(cell[1])].Cells[int.Parse(cell[2])].Value = cell.Length > 3 ? cell[3] : "";
+                    continue;
+                }
+                string press = action.Substring(words[0].Length).Trim();
+                // Mono's message box draws its text itself and keeps it in a field.
+                FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                string text = form.Text + ": " + (message != null ? (string)message.GetValue(form) : string.Join(" ", Controls(form).Where(c => c is Label && !string.IsNullOrEmpty(c.Text)).Select(c => c.Text)));
+                text = text.Replace("\r", "").Replace("\n", " ").Trim();
+                Dialogs.Add(text);
+                Console.WriteLine("dialog " + text + " -> " + press);
+                Button button = Controls(form).OfType<Button>().FirstOrDefault(b => string.Equals(b.Text.Replace("&", ""), press, StringComparison.OrdinalIgnoreCase));
+                if (button != null) button.PerformClick();
+                else form.DialogResult = press.Equals("OK", StringComparison.OrdinalIgnoreCase) ? DialogResult.OK : DialogResult.Cancel;
+                break;
+            }
         }
 
         private static IEnumerable<Control> Controls(Control parent)
@@ -114,7 +139,9 @@ namespace ExcelHost
                     if (box.Checked != (text == "on")) box.PerformClick();
                     return "";
                 case "launch": Control(arg).PerformDialogLauncherClick(); return "";
-                case "press": Presses.Enqueue(rest); return "";
+                case "press":
+                case "enter":
+                case "fill": Presses.Enqueue(line.Trim()); return "";
                 case "call": return Call(rest);
                 case "set": return SetProperty(arg, text);
                 case "show": return Show(arg);
@@ -272,7 +299,8 @@ namespace ExcelHost
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {
-                    if (line.Trim().StartsWith("press ")) host.Presses.Enqueue(line.Trim().Substring(6).Trim());
+                    string first = line.Trim().Split(' ')[0];
+                    if (first == "press" || first == "enter" || first == "fill") host.Presses.Enqueue(line.Trim());
                     else lines.Add(line);
                 }
                 lines.Add("quit");

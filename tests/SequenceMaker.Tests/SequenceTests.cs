@@ -1,0 +1,150 @@
+using System.Windows.Forms;
+using ExcelHost;
+using Xunit;
+
+namespace SequenceMaker.Tests
+{
+    /// <summary>
+    /// Sequences on a virtual slot, run from the ribbon as a user does: cells in, Start, cells out.
+    /// </summary>
+    public class SequenceTests
+    {
+        private static Host Run(Host host, params string[] cells)
+        {
+            TestHost.Put(host, cells);
+            host.Do("click buttonStart");
+            return host;
+        }
+
+        [Fact]
+        public void InstrumentCommandsAndTheSendFormsWriteTheRepliesBesideThem()
+        {
+            Host host = TestHost.StartVirtual(true, "*IDN?", "SIM,1", "MEAS?", "1.5", "VOLT", "");
+            Run(host, "B1=#START", "A2=#1", "B2=*IDN?", "B3=VOLT 1.5", "B4=#WRITE(MEAS?)", "B5=#QUERY(*IDN?)",
+                "B6=#SEND(MEAS?)", "B7=#WRITE(VOLT 2)", "A8=#3", "B8=MEAS?");
+            Assert.Equal("#1\t*IDN?\tSIM,1", TestHost.Cell(host, "A2:C2"));
+            Assert.Equal("", TestHost.Cell(host, "C3"));
+            Assert.Equal("1.5", TestHost.Cell(host, "C4"));
+            Assert.Equal("SIM,1", TestHost.Cell(host, "C5"));
+            Assert.Equal("1.5", TestHost.Cell(host, "C6"));
+            Assert.Equal("", TestHost.Cell(host, "C7"));
+            // Slot 3 is not in use: the command cannot be sent.
+            Assert.Equal("Error", TestHost.Cell(host, "C8"));
+        }
+
+        [Fact]
+        public void JumpSubroutineAndEndSteerTheWalk()
+        {
+            Host host = Run(TestHost.StartVirtual(true), "B1=#START", "B2=#SUB(D1)", "B3=#JUMP(B5)", "B4=#EVAL?(4)", "B5=#EVAL?(5)",
+                "B6=#END", "B7=#EVAL?(7)", "D1=#EVAL?(1)", "D2=#EVAL?(2)");
+            Assert.Equal("1", TestHost.Cell(host, "E1"));
+            Assert.Equal("2", TestHost.Cell(host, "E2"));
+            Assert.Equal("", TestHost.Cell(host, "C4"));
+            Assert.Equal("5", TestHost.Cell(host, "C5"));
+            Assert.Equal("", TestHost.Cell(host, "C7"));
+        }
+
+        [Fact]
+        public void OutputPlusClearAndCountFollowTheRepeats()
+        {
+            Host host = TestHost.StartVirtual(true, "MEAS?", "1.5");
+            host.Do("type editBoxRepeatNum 3");
+            TestHost.Put(host, "H1=old", "H2=old");
+            ((ExcelStub.Range)host.Application.Range["Sheet1!H2:I2"]).Cells.Merge();
+            Run(host, "B1=#START", "B2=#CLEAR(H1)", "B3=#CLEAR(I2)", "B4=#PLUS(E1)", "B5=#OUTPUT(F1)", "B6=#COUNT?", "B7=MEAS?", "B8=#OUTPUT(OFF)");
+            Assert.Equal("", TestHost.Cell(host, "H1"));
+            Assert.Equal("", TestHost.Cell(host, "H2"));
+            Assert.Equal("3", TestHost.Cell(host, "E1"));
+            // #OUTPUT starts again at its cell on each pass; the count runs from 0.
+            Assert.Equal("2\t1.5", TestHost.Cell(host, "F1:G1"));
+        }
+
+        [Fact]
+        public void ValueCommandsWriteTheirValues()
+        {
+            Host host = Run(TestHost.StartVirtual(true), "B1=#START", "B2=#VER?", "B3=#EVAL?(1+2)", "B4=#EVAL?(1/0)", "B5=#PUT?(F5,2*3)",
+                "B6=#MACRO?(Concat,a,b)", "B7=#MACRO?(Twice,4)", "B8=#DATE?", "B9=#TIME?");
+            Assert.Equal("1.00", TestHost.Cell(host, "C2"));
+            Assert.Equal("3", TestHost.Cell(host, "C3"));
+            Assert.Equal("Error", TestHost.Cell(host, "C4"));
+            Assert.Equal("6", TestHost.Cell(host, "F5"));
+            Assert.Equal("ab", TestHost.Cell(host, "C6"));
+            Assert.Equal("8", TestHost.Cell(host, "C7"));
+            Assert.Matches(@"^\d{4}/\d\d/\d\d$", TestHost.Cell(host, "C8"));
+            Assert.Matches(@"^\d\d:\d\d:\d\d$", TestHost.Cell(host, "C9"));
+        }
+
+        [Fact]
+        public void SplitDelimitersAndFormatsShapeTheReply()
+        {
+            Host host = Run(TestHost.StartVirtual(true, "MEAS?", "1.5,2.5;3", "EXP?", "1.5E+3"), "B1=#START", "B2=MEAS?", "B3=#SPLIT(ON)", "B4=MEAS?",
+                "B5=#SPLITDELIMITER(;)", "B6=MEAS?", "B7=#SPLITDELIMITER()", "B8=MEAS?", "B9=#FORMAT(0.0E+00)", "B10=EXP?");
+            Assert.Equal("1.5,2.5;3", TestHost.Cell(host, "C2"));
+            Assert.Equal("1.5\t2.5\t3", TestHost.Cell(host, "C4:E4"));
+            Assert.Equal("1.5,2.5\t3", TestHost.Cell(host, "C6:D6"));
+            Assert.Equal("1.5,2.5;3\t", TestHost.Cell(host, "C8:D8"));
+            Assert.Equal("1.5E+03", TestHost.Cell(host, "C10"));
+        }
+
+        [Fact]
+        public void DialogCommandsAskTheUser()
+        {
+            Host host = TestHost.StartVirtual(true);
+            host.Do("enter textBoxValue 42");
+            host.Do("press OK");
+            host.Do("press OK");
+            host.Do("press OK");
+            host.Do("press Cancel");
+            Run(host, "B1=#START", "B2=#INPUT?(Value?)", "B3=#MSG(\"hello\")", "B4=#LINE(hi)", "B5=#MSG(\"stop here\")", "B6=#EVAL?(6)");
+            Assert.Equal("42", TestHost.Cell(host, "C2"));
+            Assert.Equal(new[] { "SequenceMaker: Value?", "SequenceMaker: hello", "SequenceMaker: " + Properties.Resources.MsgErrLineServiceEnded, "SequenceMaker: stop here" }, host.Dialogs);
+            Assert.Equal("", TestHost.Cell(host, "C6"));
+        }
+
+        [Fact]
+        public void StopDuringARunGoesToTheFinalBlock()
+        {
+            Host host = TestHost.StartVirtual(true);
+            TestHost.Put(host, "B1=#START", "B2=#WAIT(5)", "B3=#EVAL?(3)", "D1=#FINAL", "D2=#EVAL?(7)");
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) => { timer.Stop(); host.Do("click buttonStop"); };
+            timer.Start();
+            host.Do("click buttonStart");
+            Assert.Equal("", TestHost.Cell(host, "C3"));
+            Assert.Equal("7", TestHost.Cell(host, "E2"));
+        }
+
+        [Fact]
+        public void SingleStartRunsOnePassFromTheActiveCell()
+        {
+            Host host = TestHost.StartVirtual(true);
+            host.Do("type editBoxRepeatNum 2");
+            TestHost.Put(host, "B1=#START", "B2=#PLUS(E1)", "B3=#PLUS(E2)");
+            host.Do("select Sheet1!B3");
+            host.Do("click buttonSingleStart");
+            Assert.Equal("", TestHost.Cell(host, "E1"));
+            Assert.Equal("1", TestHost.Cell(host, "E2"));
+        }
+
+        [Fact]
+        public void TheChecksAtStartStopARunThatCannotGo()
+        {
+            Host host = TestHost.Start();
+            TestHost.Put(host, "B1=#START", "B2=#PLUS(E1)");
+            host.Do("press OK");
+            host.Do("click buttonStart");
+            host.Do("pick dropDownInterface1 Virtual");
+            host.Do("type editBoxTimeout 0");
+            host.Do("press OK");
+            host.Do("click buttonStart");
+            host.Do("type editBoxTimeout 5");
+            host.Do("put Sheet1!B1");
+            host.Do("select Sheet1!A10");
+            host.Do("press OK");
+            host.Do("click buttonSingleStart");
+            Assert.Equal(new[] { "SequenceMaker: " + Properties.Resources.MsgCheckInterfaceNone, "SequenceMaker: " + Properties.Resources.MsgCheckTimeout,
+                "SequenceMaker: " + Properties.Resources.MsgEmptyCell }, host.Dialogs);
+            Assert.Equal("", TestHost.Cell(host, "E1"));
+        }
+    }
+}

@@ -17,4 +17,5 @@ export MONO_IOMAP=all
 work="${SEQUENCEMAKER_WORKDIR:-$here/work}"
 mkdir -p "$work"
 cd "$work"
+export LD_PRELOAD="$here/bin/Debug/net48/libfakemodem.so${LD_PRELOAD:+:$LD_PRELOAD}"
 exec mono "$here/bin/Debug/net48/ExcelHost.exe" "$book" "$@"

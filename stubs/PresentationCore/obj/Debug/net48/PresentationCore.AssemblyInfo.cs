@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("PresentationCore")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+e636b65f6729b968650c243a369715304ff3f41d")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+d61ea8e3b68f9dd47fbc5bc8e443fa2879553306")]
 [assembly: System.Reflection.AssemblyProductAttribute("PresentationCore")]
 [assembly: System.Reflection.AssemblyTitleAttribute("PresentationCore")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

@@ -79,8 +79,8 @@ namespace Communication
 				// Cleans up a partly opened session so the fields return to null.
 				if (Session != null)
 				{
-					Marshal.ReleaseComObject(Session);
-					Marshal.ReleaseComObject(Resource);
+					if (Marshal.IsComObject(Session)) Marshal.ReleaseComObject(Session);
+					if (Marshal.IsComObject(Resource)) Marshal.ReleaseComObject(Resource);
 					Session = null;
 					Resource = null;
 				}
@@ -101,8 +101,8 @@ namespace Communication
 				{
 					// The I/O session is closed before its COM wrappers are released.
 					Session.IO.Close();
-					Marshal.ReleaseComObject(Session);
-					Marshal.ReleaseComObject(Resource);
+					if (Marshal.IsComObject(Session)) Marshal.ReleaseComObject(Session);
+					if (Marshal.IsComObject(Resource)) Marshal.ReleaseComObject(Resource);
 					Session = null;
 					Resource = null;
 				}
@@ -430,7 +430,7 @@ namespace Communication
 
 			if (resource != null)
 			{
-				Marshal.ReleaseComObject(resource);
+				if (Marshal.IsComObject(resource)) Marshal.ReleaseComObject(resource);
 			}
 
 			return ret;

@@ -343,6 +343,12 @@ namespace SequenceMaker
                         }
 
                     }
+                    else if (!ret)
+                    {
+                        // A driver that is missing was reported above; the run does not start.
+                        InterfaceClose();
+                        return false;
+                    }
                 }
             }
             return true;

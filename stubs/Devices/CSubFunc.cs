@@ -13,6 +13,7 @@ namespace GPIB98PC.CSubFuncCs
         private static bool initialised;
         private static uint timeoutMs = 10000;
         private static uint lastTalker;
+        private static uint delimiter;
 
         public string DriverNo { get; set; }
 
@@ -20,6 +21,7 @@ namespace GPIB98PC.CSubFuncCs
         {
             this.DriverNo = DriverNo;
             initialised = true;
+            delimiter = Delim;
             RetStr = "";
             return 0;
         }
@@ -43,13 +45,20 @@ namespace GPIB98PC.CSubFuncCs
             return link;
         }
 
+        /// <summary>Sends Data and the delimiter in force (1 LF, 2 CR, 3 CR LF).</summary>
         public uint GpibPrintBinary(uint Address, byte[] Data)
         {
-            try { Link(Address).Write(Data, Data.Length); lastTalker = Address; return 0; }
+            byte[] end = delimiter == 1 ? new byte[] { 10 } : delimiter == 2 ? new byte[] { 13 } : delimiter == 3 ? new byte[] { 13, 10 } : new byte[0];
+            try { Link(Address).Write(Data, Data.Length); Link(Address).Write(end, end.Length); lastTalker = Address; return 0; }
             catch (Exception) { return 3; }
         }
 
-        public uint Delim(uint Delim, uint Eoi) { return initialised ? 0u : 3u; }
+        public uint Delim(uint Delim, uint Eoi)
+        {
+            if (!initialised) return 3;
+            delimiter = Delim;
+            return 0;
+        }
 
         public uint Timeout(uint TimeoutMs) { timeoutMs = TimeoutMs; return 0; }
 

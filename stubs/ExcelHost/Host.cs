@@ -32,6 +32,8 @@ namespace ExcelHost
         private readonly Dictionary<string, object> objects = new Dictionary<string, object>();
         private readonly System.Windows.Forms.Timer dialogTimer = new System.Windows.Forms.Timer { Interval = 50 };
         private readonly HashSet<Form> known = new HashSet<Form>();
+        /// <summary>The host started last: only it answers dialogs.</summary>
+        private static Host current;
 
         public Host(string workbook, int languageId = 1033)
         {
@@ -43,7 +45,8 @@ namespace ExcelHost
             AddIn.Start();
             Ribbon = AddIn.Ribbons[0];
             Application.Open(workbook);
-            dialogTimer.Tick += (s, e) => AnswerDialog();
+            current = this;
+            dialogTimer.Tick += (s, e) => { if (current == this) AnswerDialog(); else dialogTimer.Stop(); };
             dialogTimer.Start();
         }
 
@@ -289,6 +292,7 @@ namespace ExcelHost
                 return 2;
             }
             int lang = args.Length > 2 && args[1] == "--lang" ? int.Parse(args[2]) : 1033;
+            Machine.SetUp(Environment.CurrentDirectory);
             var context = new ApplicationContext();
             var ui = new System.Windows.Forms.Control();
             ui.CreateControl();

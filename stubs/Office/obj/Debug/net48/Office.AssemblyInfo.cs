@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Office")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+d61ea8e3b68f9dd47fbc5bc8e443fa2879553306")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+dbb27cd5b94a9584d632a7f8fd8881e962da0392")]
 [assembly: System.Reflection.AssemblyProductAttribute("Office")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Office")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

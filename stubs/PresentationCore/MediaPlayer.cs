@@ -6,9 +6,16 @@ namespace System.Windows.Media
 {
     public class MediaPlayer
     {
+        /// <summary>The file the last Play was given.</summary>
+        public static string Played { get; private set; }
+
         public Uri Source { get; private set; }
         public void Open(Uri source) { Source = source; }
-        public void Play() { Console.Error.WriteLine("MediaPlayer: play " + (Source == null ? "" : Source.LocalPath)); }
+        public void Play()
+        {
+            Played = Source == null ? "" : Source.LocalPath;
+            Console.Error.WriteLine("MediaPlayer: play " + Played);
+        }
         public void Stop() { }
         public void Close() { }
     }

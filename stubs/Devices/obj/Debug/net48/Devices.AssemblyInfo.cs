@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Devices")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+dbb27cd5b94a9584d632a7f8fd8881e962da0392")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+9dd5184b689eb25cdc2fca192d0dda63df893495")]
 [assembly: System.Reflection.AssemblyProductAttribute("Devices")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Devices")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

@@ -199,6 +199,8 @@ namespace SequenceMaker
             Globals.Ribbons.Ribbon.CommandGetControlSetting(ref controlParameter);
             OptionParameter optionParameter = sequenceMakerParameter.OptionParameter;
             Globals.Ribbons.Ribbon.CommandGetOptionSetting(ref optionParameter);
+            IntervalParameter intervalParameter = sequenceMakerParameter.IntervalParameter;
+            Globals.Ribbons.Ribbon.CommandGetIntervalSetting(ref intervalParameter);
             // The list index is 0-based but the ribbon takes 1-based interface numbers, so index 0
             // is interface 1.
             for (var interfaceNo = 0; interfaceNo < sequenceMakerParameter.InterfaceParameter.Count; interfaceNo++)
@@ -218,6 +220,7 @@ namespace SequenceMaker
             }
             Globals.Ribbons.Ribbon.CommandSetControlSetting(((SequenceMakerParameter)sequenceMakerSetting).ControlParameter);
             Globals.Ribbons.Ribbon.CommandSetOptionSetting(((SequenceMakerParameter)sequenceMakerSetting).OptionParameter);
+            Globals.Ribbons.Ribbon.CommandSetIntervalSetting(((SequenceMakerParameter)sequenceMakerSetting).IntervalParameter);
             // Only as many interfaces as the list holds are written. Interfaces beyond its Count
             // keep their current settings.
             for (int interfaceNo = 0; interfaceNo < ((SequenceMakerParameter)sequenceMakerSetting).InterfaceParameter.Count; interfaceNo++)

@@ -207,14 +207,16 @@ namespace ExcelHost
             string keep = null;
             int arrow = Array.IndexOf(parts, "->");
             if (arrow > 0) { keep = parts[arrow + 1]; parts = parts.Take(arrow).ToArray(); }
-            MethodInfo method = automation.GetType().GetMethods().First(m => m.Name == name && m.GetParameters().Length == parts.Length - 1);
+            int given = parts.Length - 1;
+            MethodInfo method = automation.GetType().GetMethods().First(m => m.Name == name && m.GetParameters().Length >= given
+                && m.GetParameters().Count(p => !p.IsOptional) <= given);
             ParameterInfo[] ps = method.GetParameters();
             object[] args = new object[ps.Length];
-            for (int i = 0; i < ps.Length; i++) args[i] = Convert(parts[i + 1], ps[i].ParameterType);
+            for (int i = 0; i < ps.Length; i++) args[i] = i < given ? Convert(parts[i + 1], ps[i].ParameterType) : ps[i].DefaultValue;
             object result = method.Invoke(automation, args);
             var sb = new StringBuilder();
             sb.Append(name + " = " + Format(result));
-            for (int i = 0; i < ps.Length; i++)
+            for (int i = 0; i < given; i++)
             {
                 if (ps[i].ParameterType.IsByRef)
                 {
@@ -225,6 +227,9 @@ namespace ExcelHost
             if (keep != null) objects[keep] = result;
             return sb.ToString();
         }
+
+        /// <summary>An object kept from a call.</summary>
+        public object Object(string name) { return objects[name]; }
 
         /// <summary>Sets a property of a kept object: set name.Property value.</summary>
         public string SetProperty(string target, string value)

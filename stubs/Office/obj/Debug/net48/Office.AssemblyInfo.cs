@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Office")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+9dd5184b689eb25cdc2fca192d0dda63df893495")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+f173be8589393ee06f93a8ab749bd2b1a2977cf8")]
 [assembly: System.Reflection.AssemblyProductAttribute("Office")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Office")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

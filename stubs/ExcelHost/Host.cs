@@ -88,7 +88,7 @@ namespace ExcelHost
                 string press = action.Substring(words[0].Length).Trim();
                 // Mono's message box draws its text itself and keeps it in a field.
                 FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                string text = form.Text + ": " + (message != null ? (string)message.GetValue(form) : string.Join(" ", Controls(form).Where(c => c is Label && !string.IsNullOrEmpty(c.Text)).Select(c => c.Text)));
+                string text = form.Text + ": " + (message != null ? (string)message.GetValue(form) : form is SequenceMaker.ImageBoxForm || form.Name == "Form_Input" ? string.Join(" ", Controls(form).OfType<Label>().Select(c => c.Text)) : "");
                 text = text.Replace("\r", "").Replace("\n", " ").Trim();
                 Dialogs.Add(text);
                 Console.WriteLine("dialog " + text + " -> " + press);

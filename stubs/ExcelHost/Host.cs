@@ -75,6 +75,7 @@ namespace ExcelHost
                     Control control = Controls(form).First(c => c.Name == words[1]);
                     string value = words.Length > 2 ? words[2] : "";
                     if (control is CheckBox) ((CheckBox)control).Checked = value == "on";
+                    else if (control is TabControl) ((TabControl)control).SelectedTab = ((TabControl)control).TabPages.Cast<TabPage>().First(t => t.Text == value);
                     else if (control is ComboBox && ((ComboBox)control).DropDownStyle == ComboBoxStyle.DropDownList) ((ComboBox)control).SelectedItem = ((ComboBox)control).Items.Cast<object>().First(i => i.ToString() == value);
                     else control.Text = value;
                     continue;

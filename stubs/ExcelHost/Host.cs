@@ -72,7 +72,10 @@ namespace ExcelHost
                 string[] words = action.Split(new[] { ' ' }, 3);
                 if (words[0] == "enter")
                 {
-                    Control control = Controls(form).First(c => c.Name == words[1]);
+                    // "parent.child" names a control inside another; "FileName" is a file dialog's name box.
+                    Control control = form;
+                    foreach (string part in words[1].Split('.')) control = Controls(control).FirstOrDefault(c => c.Name == part)
+                        ?? (part == "FileName" ? Controls(control).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown) : null);
                     string value = words.Length > 2 ? words[2] : "";
                     if (control is CheckBox) ((CheckBox)control).Checked = value == "on";
                     else if (control is TabControl) ((TabControl)control).SelectedTab = ((TabControl)control).TabPages.Cast<TabPage>().First(t => t.Text == value);
@@ -94,7 +97,8 @@ namespace ExcelHost
                 Dialogs.Add(text);
                 Console.WriteLine("dialog " + text + " -> " + press);
                 Button button = Controls(form).OfType<Button>().FirstOrDefault(b => string.Equals(b.Text.Replace("&", ""), press, StringComparison.OrdinalIgnoreCase));
-                if (button != null) button.PerformClick();
+                // Clicked after this tick: a click that opens another dialog must not hold the timer.
+                if (button != null) form.BeginInvoke((Action)button.PerformClick);
                 else form.DialogResult = press.Equals("OK", StringComparison.OrdinalIgnoreCase) ? DialogResult.OK : DialogResult.Cancel;
                 break;
             }

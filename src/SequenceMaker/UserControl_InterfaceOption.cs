@@ -56,6 +56,7 @@ namespace SequenceMaker
             // virtual group, while index 0 enables no group.
             this.comboBoxInterface.Items[0] = Resources.NotUse;
             this.comboBoxInterface.Items[6] = Resources.Virtual;
+            this.ResumeLayout();
         }
 
         private void BindRsComport()
@@ -68,8 +69,11 @@ namespace SequenceMaker
 
         private void BindVisaAddress()
         {
+            // Binding selects the first address; the slot keeps the one it had.
+            string address = comboBoxVisaAddress.Text;
             comboBoxVisaAddress.DataSource = null;
             comboBoxVisaAddress.DataSource = visaaddressList;
+            comboBoxVisaAddress.Text = address;
         }
 
         /// <summary>

@@ -35,9 +35,6 @@ namespace SequenceMaker
 
         private Timer intervalTimer;
 
-        private const string ManualUrl = "https://www.sequence-maker.example/manual";
-        private const string WebUrl = "https://www.sequence-maker.example/";
-
         private void LoadSettings()
         {
             LoadVirtualInterfaceConfig();
@@ -396,12 +393,13 @@ namespace SequenceMaker
 
         private void buttonManual_Click(object sender, RibbonControlEventArgs e)
         {
-            Process.Start(ManualUrl);
+            // explorer.exe opens an address in the default browser.
+            Process.Start("explorer.exe", Properties.Resources.UrlManual);
         }
 
         private void buttonBrilavelWeb_Click(object sender, RibbonControlEventArgs e)
         {
-            Process.Start(WebUrl);
+            Process.Start("explorer.exe", Properties.Resources.UrlWeb);
         }
 
         private void buttonVersion_Click(object sender, RibbonControlEventArgs e)

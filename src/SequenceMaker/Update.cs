@@ -40,9 +40,9 @@ namespace SequenceMaker
         private const string PathGetItemPublicDownload = @"items/public/download?type=app&form=zip&model=";
         private const string FileDownloadZipLocal = "download.zip";
         private const string FolderExtract = "extract";
-        private const string UriLatestSetupRoot = @"https://cloud.update-service.example/api/";
-        private const string UriLatestSetupRootChinese = @"https://cn.update-service.example/api/";
-        private const string UriCheckInternet = "https://app.vendor-portal.example";
+        private readonly string UriLatestSetupRoot = Properties.Settings.Default.UpdateUriLatestSetupRoot;
+        private readonly string UriLatestSetupRootChinese = Properties.Settings.Default.UpdateUriLatestSetupRootChinese;
+        private readonly string UriCheckInternet = Properties.Settings.Default.UpdateUriCheckInternet;
 
         private readonly string AppName = Resources.AppName;
 

@@ -35,6 +35,9 @@ namespace ExcelHost
 
         public override string ApplicationName { get; set; }
 
+        // Mono's Reset saves the values in memory after asking the store to reset; that save is skipped.
+        private bool resetting;
+
         public override SettingsPropertyValueCollection GetPropertyValues(SettingsContext context, SettingsPropertyCollection collection)
         {
             XElement saved = File.Exists(FilePath) ? XElement.Load(FilePath) : new XElement("settings");
@@ -53,6 +56,11 @@ namespace ExcelHost
 
         public override void SetPropertyValues(SettingsContext context, SettingsPropertyValueCollection collection)
         {
+            if (resetting)
+            {
+                resetting = false;
+                return;
+            }
             var root = new XElement("settings");
             foreach (SettingsPropertyValue value in collection)
             {
@@ -86,7 +94,11 @@ namespace ExcelHost
 
         public SettingsPropertyValue GetPreviousVersion(SettingsContext context, SettingsProperty property) { return null; }
 
-        public void Reset(SettingsContext context) { File.Delete(FilePath); }
+        public void Reset(SettingsContext context)
+        {
+            File.Delete(FilePath);
+            resetting = true;
+        }
 
         public void Upgrade(SettingsContext context, SettingsPropertyCollection properties) { }
     }

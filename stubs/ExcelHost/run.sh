@@ -17,6 +17,7 @@ fi
 work="${SEQUENCEMAKER_WORKDIR:-$here/work}"
 mkdir -p "$work"
 export MONO_IOMAP=all
+export PATH="$(dirname "$here")/bin:$PATH"
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$work/registry}"
 export LD_PRELOAD="$here/bin/Debug/net48/libfakemodem.so${LD_PRELOAD:+:$LD_PRELOAD}"
 cd "$work"

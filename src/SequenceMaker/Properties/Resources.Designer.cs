@@ -450,5 +450,23 @@ namespace SequenceMaker.Properties {
                 return ResourceManager.GetString("MsgCheckOverWrite", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   https://www.sequence-maker.example/manual/
+        /// </summary>
+        internal static string UrlManual {
+            get {
+                return ResourceManager.GetString("UrlManual", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   https://www.sequence-maker.example/
+        /// </summary>
+        internal static string UrlWeb {
+            get {
+                return ResourceManager.GetString("UrlWeb", resourceCulture);
+            }
+        }
     }
 }

@@ -550,5 +550,41 @@ namespace SequenceMaker.Properties {
                 this["IntervalTime"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://cloud.update-service.example/api/")]
+        public string UpdateUriLatestSetupRoot {
+            get {
+                return ((string)(this["UpdateUriLatestSetupRoot"]));
+            }
+            set {
+                this["UpdateUriLatestSetupRoot"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://cn.update-service.example/api/")]
+        public string UpdateUriLatestSetupRootChinese {
+            get {
+                return ((string)(this["UpdateUriLatestSetupRootChinese"]));
+            }
+            set {
+                this["UpdateUriLatestSetupRootChinese"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://app.vendor-portal.example")]
+        public string UpdateUriCheckInternet {
+            get {
+                return ((string)(this["UpdateUriCheckInternet"]));
+            }
+            set {
+                this["UpdateUriCheckInternet"] = value;
+            }
+        }
     }
 }

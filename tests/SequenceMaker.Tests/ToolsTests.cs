@@ -1,0 +1,125 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using ExcelHost;
+using Xunit;
+
+namespace SequenceMaker.Tests
+{
+    /// <summary>
+    /// The Tools, Help and Interval groups of the ribbon.
+    /// </summary>
+    public class ToolsTests
+    {
+        /// <summary>Pumps messages until done says so or the time is up.</summary>
+        private static void Pump(Func<bool> done, int milliseconds)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < milliseconds)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>The stand-ins of stubs/bin first on the path; what they are asked to open goes to the returned log.</summary>
+        private static string StubBin()
+        {
+            string bin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ToolsTests).Assembly.Location), "../../../../../stubs/bin"));
+            if (!Environment.GetEnvironmentVariable("PATH").StartsWith(bin)) Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+            string log = Path.Combine(TestHost.NewFolder(), "opened.log");
+            Environment.SetEnvironmentVariable("STUB_BIN_LOG", log);
+            return log;
+        }
+
+        [Fact]
+        public void TheCommandMonitorShowsWhatIsSentAndReceived()
+        {
+            Host host = TestHost.StartVirtual(true, "*IDN?", "SIM");
+            host.Do("click buttonCommandMonitor");
+            host.Keep(Ribbon.commandMonitorForm);
+            TestHost.Put(host, "B1=#START", "B2=*IDN?");
+            host.Do("click buttonStart");
+            Assert.Equal(new[] { "#1\tS\t*IDN?", "#1\tR\tSIM" }, Ribbon.commandMonitorForm.Lines);
+            Form_CommandMonitor first = Ribbon.commandMonitorForm;
+            host.Do("click buttonCommandMonitor");
+            Assert.Same(first, Ribbon.commandMonitorForm);
+            first.Close();
+        }
+
+        [Fact]
+        public void TheToolAndHelpButtonsStartTheirPrograms()
+        {
+            string log = StubBin();
+            Host host = TestHost.Start();
+            foreach (string button in new[] { "buttonDeviceManager", "buttonNetwork", "buttonManual", "buttonBrilavelWeb" }) host.Do("click " + button);
+            Pump(() => File.Exists(log) && File.ReadAllLines(log).Length == 4, 5000);
+            Assert.Equal(new[] { "devmgmt.msc ", "ncpa.cpl ", "explorer.exe " + Properties.Resources.UrlManual, "explorer.exe " + Properties.Resources.UrlWeb },
+                File.ReadAllLines(log).OrderBy(l => l.StartsWith("explorer") ? 1 : 0).ThenBy(l => l.Contains("manual") ? 0 : 1).ToArray());
+        }
+
+        [Fact]
+        public void ResetBringsTheSettingsBackToTheirDefaults()
+        {
+            Host host = TestHost.Start();
+            host.Do("type editBoxTimeout 9");
+            host.Do("pick dropDownInterface1 LAN");
+            host.Do("click buttonReset");
+            Assert.Equal("5", host.Control("editBoxTimeout").Text);
+            Assert.Equal(Properties.Resources.NotUse, host.Control("dropDownInterface1").SelectedItem.Label);
+            Assert.Equal(12, Properties.Settings.Default.InterfaceVisaDcl.Count);
+        }
+
+        [Fact]
+        public void TheVersionCheckDownloadsANewerReleaseAndStartsItsSetup()
+        {
+            string log = StubBin();
+            string releases = TestHost.NewFolder();
+            var server = new UpdateServer.UpdateServer(releases, TestInstrument.ClosedPort);
+            server.Start();
+            try
+            {
+                Host host = TestHost.Start();
+                Properties.Settings.Default.UpdateUriCheckInternet = server.Prefix;
+                Properties.Settings.Default.UpdateUriLatestSetupRoot = server.Prefix + "api/";
+                Properties.Settings.Default.UpdateUriLatestSetupRootChinese = server.Prefix + "api/";
+
+                UpdateServer.UpdateServer.Release("1.0", releases);
+                host.Do("press OK");
+                host.Do("click buttonVersion");
+                UpdateServer.UpdateServer.Release("1.5", releases);
+                host.Do("press OK");
+                host.Do("click buttonVersion");
+                Pump(() => File.Exists(log), 20000);
+                Assert.Equal(new[] { "SequenceMaker: " + string.Format(Properties.Resources.MsgUpdateLatestVersion, "V1.00"),
+                    "SequenceMaker: " + string.Format(Properties.Resources.MsgUpdateLatestVersionAvailable, "V1.05") }, host.Dialogs);
+                Assert.StartsWith("setup: started", File.ReadAllText(log));
+
+                server.Stop();
+                host.Do("press OK");
+                host.Do("click buttonVersion");
+                Assert.Equal("SequenceMaker: " + Properties.Resources.MsgUpdateNotConnectedInternet, host.Dialogs.Last());
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void TheIntervalStartRunsTheSheetAgainUntilUnticked()
+        {
+            Host host = TestHost.StartVirtual(true);
+            TestHost.Put(host, "B1=#START", "B2=#PLUS(E1)");
+            host.Do("type editBoxIntervalTime 0.2");
+            host.Do("tick checkBoxIntervalStart on");
+            Pump(() => TestHost.Cell(host, "E1") == "3", 5000);
+            host.Do("tick checkBoxIntervalStart off");
+            string runs = TestHost.Cell(host, "E1");
+            Pump(() => false, 600);
+            Assert.Equal("3", runs);
+            Assert.Equal(runs, TestHost.Cell(host, "E1"));
+        }
+    }
+}

@@ -1515,7 +1515,8 @@ namespace SequenceMaker
                     externalProgram.Pathname = execFile;
                     externalProgram.Argument = execArgu;
                     result = externalProgram.Exec();
-                    if (result)
+                    // Stop drops the program while it runs; its output is then not written.
+                    if (result && externalProgram != null)
                     {
                         if (Receive)
                         {

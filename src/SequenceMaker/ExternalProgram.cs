@@ -65,10 +65,10 @@ namespace SequenceMaker
             {
                 ExternalProcess.Start();
 
-                // Reading to the end before waiting for the exit keeps the child from blocking on
-                // a full output pipe. It also means this returns only after the child closes its
-                // standard output.
-                StandardOutputString = ExternalProcess.StandardOutput.ReadToEnd();
+                // Reading while waiting for the exit keeps the child from blocking on a full output
+                // pipe. Read while the loop below pumps messages, so Stop can end a program that keeps
+                // its output open.
+                var output = ExternalProcess.StandardOutput.ReadToEndAsync();
 
                 // Polls for the exit every 10 ms while pumping window messages.
                 while (true)
@@ -81,6 +81,7 @@ namespace SequenceMaker
                     Thread.Sleep(10);
                 }
 
+                StandardOutputString = output.Result;
                 ExitCode = ExternalProcess.ExitCode;
                 // Close releases the process handle, so ExitCode must be read before it.
                 ExternalProcess.Close();

@@ -118,5 +118,22 @@ namespace SequenceMaker.Tests
             host.Application.Open(folder);
             Assert.Equal("10.1.1.1", host.Control("editBoxLanIp1").Text);
         }
+
+        [Fact]
+        public void TheOptionsTabPicksTheDioDeviceAndTheCamera()
+        {
+            Machine.SetUp(System.Environment.CurrentDirectory);
+            Host host = TestHost.Start();
+            host.Do("enter tabControlInterface Options");
+            host.Do("press Update");
+            host.Do("enter comboBoxContecDeviceName DIO000");
+            host.Do("enter checkBoxCameraEnable on");
+            host.Do("enter comboBoxCameraSelect USB Camera");
+            host.Do("press OK");
+            host.Do("launch groupInterface1");
+            Assert.Equal("DIO000", Properties.Settings.Default.OptionContecDigitalIoDeviceName);
+            Assert.True(Properties.Settings.Default.OptionCameraEnable);
+            Assert.Equal("USB Camera", Properties.Settings.Default.OptionCameraSelect);
+        }
     }
 }

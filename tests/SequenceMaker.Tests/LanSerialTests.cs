@@ -58,6 +58,7 @@ namespace SequenceMaker.Tests
                 Properties.Settings.Default.OptionNotEndMsg = true;
                 host.Do("pick dropDownInterface1 RS-232C/USB");
                 host.Do("pick dropDownRsComport1 (COM3) Communications Port");
+                Assert.Equal(new[] { "(COM3) Communications Port" }, new ExportFunctions().GetComPortName());
                 host.Do("type comboBoxRsSpeed1 115200");
                 TestHost.Put(host, Sheet);
                 host.Do("click buttonStart");

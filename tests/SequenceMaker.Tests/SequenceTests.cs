@@ -146,5 +146,43 @@ namespace SequenceMaker.Tests
                 "SequenceMaker: " + Properties.Resources.MsgEmptyCell }, host.Dialogs);
             Assert.Equal("", TestHost.Cell(host, "E1"));
         }
+
+        [Fact]
+        public void ControlCommandsSteerTheInterfacesTheScreenAndTheTimings()
+        {
+            Host host = TestHost.StartVirtual(true, "*IDN?", "SIM");
+            bool? calculationManual = null, screenUpdating = null;
+            host.Application.Macros["Look"] = args =>
+            {
+                calculationManual = host.Application.Calculation == Microsoft.Office.Interop.Excel.XlCalculation.xlCalculationManual;
+                screenUpdating = host.Application.ScreenUpdating;
+                return "";
+            };
+            host.Do("press OK");
+            Run(host, "B1=#START", "B2=#CLOSE", "B3=*IDN?", "B4=#OPEN", "B5=*IDN?", "B6=#CALC(OFF)", "B7=#DISP(OFF2)", "B8=#MACRO(Look)",
+                "B9=#DISP(ON)", "B10=#CALC(ON)", "B11=#CMDWAIT(0.1)", "B12=#TIMEOUT(0)", "B13=*IDN?");
+            Assert.Equal("Error", TestHost.Cell(host, "C3"));
+            Assert.Equal("SIM", TestHost.Cell(host, "C5"));
+            Assert.True(calculationManual);
+            Assert.False(screenUpdating);
+            Assert.True(host.Application.ScreenUpdating);
+            Assert.Equal(Microsoft.Office.Interop.Excel.XlCalculation.xlCalculationAutomatic, host.Application.Calculation);
+            Assert.Equal(new[] { "SequenceMaker: " + Properties.Resources.MsgCheckTimeout }, host.Dialogs);
+            Assert.Equal("", TestHost.Cell(host, "C13"));
+        }
+
+        [Fact]
+        public void StopEndsAProgramStillRunning()
+        {
+            Host host = TestHost.StartVirtual(true);
+            TestHost.Put(host, "B1=#START", "B2=#EXEC?(\"/bin/sleep\", \"20\")", "B3=#EVAL?(3)");
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (s, e) => { timer.Stop(); host.Do("click buttonStop"); };
+            timer.Start();
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            host.Do("click buttonStart");
+            Assert.True(watch.ElapsedMilliseconds < 10000, watch.ElapsedMilliseconds.ToString());
+            Assert.Equal("", TestHost.Cell(host, "C3"));
+        }
     }
 }

@@ -55,8 +55,9 @@ namespace SequenceMaker.Tests
             Host host = TestHost.Start();
             foreach (string button in new[] { "buttonDeviceManager", "buttonNetwork", "buttonManual", "buttonBrilavelWeb" }) host.Do("click " + button);
             Pump(() => File.Exists(log) && File.ReadAllLines(log).Length == 4, 5000);
-            Assert.Equal(new[] { "devmgmt.msc ", "ncpa.cpl ", "explorer.exe " + Properties.Resources.UrlManual, "explorer.exe " + Properties.Resources.UrlWeb },
-                File.ReadAllLines(log).OrderBy(l => l.StartsWith("explorer") ? 1 : 0).ThenBy(l => l.Contains("manual") ? 0 : 1).ToArray());
+            // The programs run side by side, so their lines come in any order.
+            Assert.Equal(new[] { "devmgmt.msc ", "explorer.exe " + Properties.Resources.UrlManual, "explorer.exe " + Properties.Resources.UrlWeb, "ncpa.cpl " }.OrderBy(l => l),
+                File.ReadAllLines(log).OrderBy(l => l));
         }
 
         [Fact]

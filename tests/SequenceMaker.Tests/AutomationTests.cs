@@ -15,7 +15,7 @@ namespace SequenceMaker.Tests
         public void StartRunsTheSheetAndGetStatusTellsWhetherItRuns()
         {
             Host host = TestHost.StartVirtual(true);
-            TestHost.Put(host, "B1=#START", "B2=#WAIT(0.5)", "B3=#EVAL?(3)");
+            TestHost.Put(host, "B1=#START", "B2=#WAIT(1)", "B3=#EVAL?(3)");
             string during = null;
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) => { timer.Stop(); during = host.Do("call GetStatus"); };

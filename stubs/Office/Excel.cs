@@ -116,10 +116,12 @@ namespace ExcelStub
 
         public event Excel.AppEvents_WorkbookOpenEventHandler WorkbookOpen;
 
-        /// <summary>Opens an .xlsx file, or makes a new book that belongs to the given folder.</summary>
+        /// <summary>Opens an .xlsx file, or makes a new book that belongs to the given folder (or has the given file name).</summary>
         public Workbook Open(string path)
         {
-            var book = Directory.Exists(path) ? new Workbook(new XLWorkbook(), Path.GetFullPath(path), "Book1") : new Workbook(new XLWorkbook(path), Path.GetDirectoryName(Path.GetFullPath(path)), Path.GetFileName(path));
+            if (!File.Exists(path) && Path.GetExtension(path) == "") Directory.CreateDirectory(path);
+            var book = Directory.Exists(path) ? new Workbook(new XLWorkbook(), Path.GetFullPath(path), "Book1")
+                : new Workbook(File.Exists(path) ? new XLWorkbook(path) : new XLWorkbook(), Path.GetDirectoryName(Path.GetFullPath(path)), Path.GetFileName(path));
             if (!book.Book.Worksheets.Any()) book.Book.AddWorksheet("Sheet1");
             Workbooks.Add(book);
             activeCell = null;

@@ -42,6 +42,11 @@ namespace SequenceMaker.Tests
             Assert.Equal("", TestHost.Cell(host, "C4"));
             Assert.Equal("5", TestHost.Cell(host, "C5"));
             Assert.Equal("", TestHost.Cell(host, "C7"));
+            // The highlight of each command cell is taken off again, whichever way the walk left it.
+            foreach (string cell in new[] { "B1", "B2", "B3", "B5", "B6", "D1", "D2" })
+            {
+                Assert.Equal(-4142, ((Microsoft.Office.Interop.Excel.Range)host.Application.Range["Sheet1!" + cell]).Interior.ColorIndex);
+            }
         }
 
         [Fact]
@@ -62,8 +67,12 @@ namespace SequenceMaker.Tests
         [Fact]
         public void ValueCommandsWriteTheirValues()
         {
-            Host host = Run(TestHost.StartVirtual(true), "B1=#START", "B2=#VER?", "B3=#EVAL?(1+2)", "B4=#EVAL?(1/0)", "B5=#PUT?(F5,2*3)",
-                "B6=#MACRO?(Concat,a,b)", "B7=#MACRO?(Twice,4)", "B8=#DATE?", "B9=#TIME?");
+            Host host = TestHost.StartVirtual(true);
+            host.Application.Macros["FillOfB10"] = args => ((Microsoft.Office.Interop.Excel.Range)host.Application.Range["Sheet1!B10"]).Interior.Color;
+            Run(host, "B1=#START", "B2=#VER?", "B3=#EVAL?(1+2)", "B4=#EVAL?(1/0)", "B5=#PUT?(F5,2*3)",
+                "B6=#MACRO?(Concat,a,b)", "B7=#MACRO?(Twice,4)", "B8=#DATE?", "B9=#TIME?", "B10=#MACRO?(FillOfB10)");
+            // The command being run is marked (yellow).
+            Assert.Equal("65535", TestHost.Cell(host, "C10"));
             Assert.Equal("1.00", TestHost.Cell(host, "C2"));
             Assert.Equal("3", TestHost.Cell(host, "C3"));
             Assert.Equal("Error", TestHost.Cell(host, "C4"));

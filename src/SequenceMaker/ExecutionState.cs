@@ -35,6 +35,7 @@ namespace SequenceMaker
             }
             catch (System.EntryPointNotFoundException)
             {
+                // The same, where the runtime answers for kernel32 itself (Mono).
             }
         }
     }

@@ -48,15 +48,6 @@ namespace SequenceMaker
             Controls.AddRange(new Control[] { dataGridViewCommand, buttonOk, buttonCancel });
         }
 
-        /// <summary>
-        /// Sets a row's command and response, as typing into the two cells does.
-        /// </summary>
-        public void SetRow(int row, string command, string response)
-        {
-            dataGridViewCommand.Rows[row].Cells[0].Value = command;
-            dataGridViewCommand.Rows[row].Cells[1].Value = response;
-        }
-
         private void Store()
         {
             dataGridViewCommand.EndEdit();

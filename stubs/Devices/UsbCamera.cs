@@ -30,10 +30,8 @@ namespace GitHub.secile.Video
             return new[] { new VideoFormat { Size = new Size(640, 480), Fps = 30 }, new VideoFormat { Size = new Size(320, 240), Fps = 30 } };
         }
 
-        public Size Size { get { return format.Size; } }
         public bool IsReady { get { return started; } }
         public void Start() { started = true; }
-        public void Stop() { started = false; }
         public void Release() { started = false; }
         public void SetPreviewControl(IntPtr handle, Size size) { }
         public void SetPreviewSize(Size size) { }

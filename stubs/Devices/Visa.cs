@@ -8,7 +8,6 @@ namespace Ivi.Visa.Interop
 {
     public enum AccessMode { NO_LOCK = 0, EXCLUSIVE_LOCK = 1, SHARED_LOCK = 2 }
     public enum RENControlConst { GPIB_REN_DEASSERT = 0, GPIB_REN_ASSERT = 1, GPIB_REN_DEASSERT_GTL = 2, GPIB_REN_ASSERT_ADDRESS = 3, GPIB_REN_ASSERT_LLO = 4, GPIB_REN_ASSERT_ADDRESS_LLO = 5, GPIB_REN_ADDRESS_GTL = 6, GPIB_REN_GTL = 6 }
-    public enum HardwareInterfaceType { HardwareInterfaceTypeGPIB = 1, HardwareInterfaceTypeVXI = 2, HardwareInterfaceTypeASRL = 4, HardwareInterfaceTypeTCPIP = 6, HardwareInterfaceTypeUSB = 7 }
 
     public interface IVisaSession
     {

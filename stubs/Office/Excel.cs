@@ -49,14 +49,13 @@ namespace Microsoft.Office.Interop.Excel
         Sheets Sheets { get; }
     }
 
-    public interface Sheets : IEnumerable { int Count { get; } }
+    public interface Sheets : IEnumerable { }
 
     public interface Worksheet
     {
         string Name { get; }
         Range Cells { get; }
         Shapes Shapes { get; }
-        void Activate();
     }
 
     public interface Interior
@@ -72,21 +71,15 @@ namespace Microsoft.Office.Interop.Excel
         Worksheet Worksheet { get; }
         dynamic Value { get; set; }
         dynamic Value2 { get; set; }
-        dynamic Text { get; }
         dynamic NumberFormat { get; set; }
         Interior Interior { get; }
         int Count { get; }
-        int Row { get; }
-        int Column { get; }
         string Address { get; }
         double Left { get; }
         double Top { get; }
         object ClearContents();
         Range MergeArea { get; }
-        dynamic MergeCells { get; }
         Range get_Offset(object RowOffset, object ColumnOffset);
-        Range this[object RowIndex, object ColumnIndex] { get; }
-        object Select();
     }
 
     public interface Shapes { Shape AddPicture(string Filename, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width, float Height); }
@@ -97,7 +90,6 @@ namespace Microsoft.Office.Interop.Excel
         void ScaleWidth(float Factor, MsoTriState RelativeToOriginalSize, object Scale);
         MsoTriState LockAspectRatio { get; set; }
         float Width { get; set; }
-        float Height { get; set; }
     }
 }
 
@@ -225,7 +217,6 @@ namespace ExcelStub
         public string Name { get; private set; }
         public string Path { get; private set; }
         public Excel.Sheets Sheets { get { return this; } }
-        public int Count { get { return Book.Worksheets.Count; } }
         public IEnumerator GetEnumerator() { return Book.Worksheets.Select(w => new Worksheet(this, w)).ToList().GetEnumerator(); }
         public void SaveAs(string file) { Book.SaveAs(file); }
     }
@@ -238,7 +229,6 @@ namespace ExcelStub
         public string Name { get { return Sheet.Name; } }
         public Excel.Range Cells { get { return new Range(this, Sheet.Range(1, 1, XLHelper.MaxRowNumber, XLHelper.MaxColumnNumber)); } }
         public Excel.Shapes Shapes { get { return this; } }
-        public void Activate() { foreach (var ws in Book.Book.Worksheets) ws.TabActive = ws == Sheet; }
         public override bool Equals(object obj) { return obj is Worksheet && ((Worksheet)obj).Sheet == Sheet; }
         public override int GetHashCode() { return Sheet.GetHashCode(); }
 
@@ -267,7 +257,6 @@ namespace ExcelStub
                 if (LockAspectRatio != MsoTriState.msoFalse) Picture.Height = (int)(Picture.Width * ratio);
             }
         }
-        public float Height { get { return Picture.Height * 72f / 96; } set { Picture.Height = (int)(value * 96 / 72); } }
     }
 
     public class Range : Excel.Range, Excel.Interior
@@ -318,8 +307,6 @@ namespace ExcelStub
 
         public dynamic Value { get { return Values(false); } set { SetValues(value); } }
         public dynamic Value2 { get { return Values(true); } set { SetValues(value); } }
-        public dynamic Text { get { return Format(First); } }
-
         /// <summary>A cell's value as Excel shows it with its number format.</summary>
         public static string Format(IXLCell cell)
         {
@@ -356,7 +343,6 @@ namespace ExcelStub
         }
 
         public Excel.Range MergeArea { get { return First.IsMerged() ? new Range(Sheet, First.MergedRange()) : new Range(Sheet, First.AsRange()); } }
-        public dynamic MergeCells { get { return First.IsMerged(); } }
 
         public Excel.Range get_Offset(object RowOffset, object ColumnOffset)
         {
@@ -365,9 +351,7 @@ namespace ExcelStub
             return new Range(Sheet, Sheet.Sheet.Range(r, c, r + Cells.RowCount() - 1, c + Cells.ColumnCount() - 1));
         }
 
-        public Excel.Range this[object RowIndex, object ColumnIndex] { get { return new Range(Sheet, Sheet.Sheet.Cell(Row + Convert.ToInt32(RowIndex) - 1, Column + Convert.ToInt32(ColumnIndex) - 1).AsRange()); } }
 
-        public object Select() { Sheet.Book.Book.Worksheets.ToList().ForEach(w => w.TabActive = w == Sheet.Sheet); return true; }
 
         /// <summary>Whole-value search in row order from the cell after After, wrapping round, as Excel's Find does.</summary>
         public Excel.Range Find(object What, object After, object LookIn, object LookAt, object SearchOrder, Excel.XlSearchDirection SearchDirection, object MatchCase, object MatchByte, object SearchFormat)

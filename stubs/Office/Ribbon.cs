@@ -40,7 +40,6 @@ namespace Microsoft.Office.Tools.Ribbon
     public interface RibbonLabel : RibbonControl { }
     public interface RibbonButton : RibbonControl
     {
-        bool ShowImage { get; set; }
         event RibbonControlEventHandler Click;
     }
     public interface RibbonCheckBox : RibbonControl
@@ -96,7 +95,6 @@ namespace Microsoft.Office.Tools.Ribbon
         public string Label { get; set; }
         public bool Visible { get; set; }
         public bool Enabled { get; set; }
-        public bool ShowImage { get; set; }
         public bool Checked { get; set; }
         public string Text { get; set; }
         public string ControlId { get; set; }

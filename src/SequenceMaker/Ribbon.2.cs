@@ -343,7 +343,14 @@ namespace SequenceMaker
 
             SaveVirtualInterfaceConfig();
 
+            ShowInterfaceSetting(interfaceSetting, interfaceNumber);
+        }
 
+        /// <summary>
+        /// Shows one slot's settings (zero-based interfaceNumber) in its ribbon controls.
+        /// </summary>
+        private void ShowInterfaceSetting(InterfaceParameter interfaceSetting, int interfaceNumber)
+        {
             ((RibbonDropDown)dropDownInterfaces[interfaceNumber]).SelectedItemIndex = interfaceSetting.InterfaceType;
             ((RibbonComboBox)comboBoxRsSpeeds[interfaceNumber]).Text = interfaceSetting.RsSpeed.ToString();
 

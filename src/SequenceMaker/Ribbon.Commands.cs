@@ -47,16 +47,15 @@ namespace SequenceMaker
             checkBoxOverWrite.Checked = Properties.Settings.Default.OptionOverWrite;
             checkBoxSeparateComma.Checked = Properties.Settings.Default.OptionSeparateComma;
 
-            IntervalParameter intervalSetting = new IntervalParameter();
-            CommandGetIntervalSetting(ref intervalSetting);
-            CommandSetIntervalSetting(intervalSetting);
+            checkBoxIntervalStart.Checked = Properties.Settings.Default.IntervalStart;
+            editBoxIntervalTime.Text = Properties.Settings.Default.IntervalTime;
             UpdateIntervalTimer();
 
-            for (int i = 1; i <= InterfaceCount; i++)
+            for (int i = 0; i < InterfaceCount; i++)
             {
                 InterfaceParameter interfaceSetting = new InterfaceParameter();
-                CommandGetInterfaceSetting(ref interfaceSetting, i);
-                CommandSetInterfaceSetting(interfaceSetting, i);
+                CommandGetInterfaceSetting(ref interfaceSetting, i + 1);
+                ShowInterfaceSetting(interfaceSetting, i);
             }
         }
 
@@ -108,9 +107,7 @@ namespace SequenceMaker
                 dd.Items.Clear();
                 foreach (string name in comportList)
                 {
-                    RibbonDropDownItem ddi = this.Factory.CreateRibbonDropDownItem();
-                    ddi.Label = name;
-                    dd.Items.Add(ddi);
+                    dd.Items.Add(NewItem(name));
                 }
             }
         }
@@ -138,9 +135,7 @@ namespace SequenceMaker
                 cb.Items.Clear();
                 foreach (string address in visaaddressList)
                 {
-                    RibbonDropDownItem ddi = this.Factory.CreateRibbonDropDownItem();
-                    ddi.Label = address;
-                    cb.Items.Add(ddi);
+                    cb.Items.Add(NewItem(address));
                 }
             }
         }
@@ -171,7 +166,6 @@ namespace SequenceMaker
 
             // The dialog saved what it changed; the ribbon shows it.
             LoadSettings();
-            UpdateInterfaceVisibleAll();
         }
 
         private void dropDownInterface_SelectionChanged(object sender, RibbonControlEventArgs e)
@@ -388,7 +382,6 @@ namespace SequenceMaker
             Properties.Settings.Default.Save();
             UpdateRsComport(false);
             LoadSettings();
-            UpdateInterfaceVisibleAll();
         }
 
         private void buttonManual_Click(object sender, RibbonControlEventArgs e)

@@ -34,6 +34,8 @@ namespace SequenceMaker
             StringExtensions.TryParse.StringToValue(Properties.Settings.Default.ControlRepeatNum, out int repeatNum);
             // Waiting_ms reads the bar as text, so it must hold text before the first wait.
             Globals.ThisAddIn.Application.StatusBar = Properties.Resources.AppName;
+            // Columns the pass wrote; without Overwrite the next pass writes in the ones after.
+            int passWidth = 0;
 
             while (true)
             {
@@ -70,11 +72,15 @@ namespace SequenceMaker
                     {
                         break;
                     }
+                    if (!Properties.Settings.Default.OptionOverWrite)
+                    {
+                        ofs_keep += passWidth;
+                    }
+                    passWidth = 0;
                     SetIdx(0);
                     execcell = startcell;
                     if (outputcell != null)
                     {
-                        outidx++;
                         ofs = 0;
                     }
                     continue;
@@ -102,6 +108,9 @@ namespace SequenceMaker
                 if (!text.StartsWith("#"))
                 {
                     send_opt = Communication.Comm.SEND_OPTION.SEND_ONLY;
+                    // A plain command that the binary classes capture or save is read as #IMG or #FILE reads it.
+                    isCapture = ieee4882Binary.MatchCapture(text);
+                    isFile = ieee4882Binary.MatchSave(text);
                 }
                 cmd = text;
 
@@ -123,6 +132,7 @@ namespace SequenceMaker
                         Waiting_ms(ControlWait_ms);
                     }
                 }
+                passWidth = Math.Max(passWidth, outputcell != null ? ofs : ofs - 1);
                 System.Windows.Forms.Application.DoEvents();
             }
             SetIdx(0);

@@ -1132,7 +1132,15 @@ namespace SequenceMaker
             {
                 if (exec)
                 {
-                    SetIdx(idx + 1);
+                    // Time log: the time each pass starts goes beside #START, in that pass's column.
+                    if (Properties.Settings.Default.OptionTimeLog)
+                    {
+                        SimpleOutput(StringExtensions.StringExtensions.ValueToString(DateTime.Now, "DATETIMEMS"), "yyyy/mm/dd hh:mm:ss.000");
+                    }
+                    else
+                    {
+                        SetIdx(idx + 1);
+                    }
                 }
             }
 
@@ -1954,7 +1962,7 @@ namespace SequenceMaker
                         bool bitval = false;
                         if (dio.InputData(bitno, ref bitval) != 0)
                         {
-                            SimpleOutput("Error");
+                            WriteCell("Error", writecell, writeidx, ofs_keep + ofs);
                             break;
                         }
                         string str = Convert.ToInt32(bitval).ToString();
@@ -1979,7 +1987,7 @@ namespace SequenceMaker
                         if (!continueMeas)
                         {
                             // STOPキーですよー
-                            SimpleOutput("Abort");
+                            WriteCell("Abort", writecell, writeidx, ofs_keep + ofs);
                             break;
                         }
                         // メッセージ処理中でもSTOPキーを監視する
@@ -2039,7 +2047,7 @@ namespace SequenceMaker
                         byte byteval = 0;
                         if (dio.InputData(byteno, ref byteval) != 0)
                         {
-                            SimpleOutput("Error");
+                            WriteCell("Error", writecell, writeidx, ofs_keep + ofs);
                             break;
                         }
                         string str = byteval.ToString();
@@ -2064,7 +2072,7 @@ namespace SequenceMaker
                         if (!continueMeas)
                         {
                             // STOPキーですよー
-                            SimpleOutput("Abort");
+                            WriteCell("Abort", writecell, writeidx, ofs_keep + ofs);
                             break;
                         }
                         // メッセージ処理中でもSTOPキーを監視する

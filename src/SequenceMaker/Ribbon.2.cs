@@ -166,6 +166,7 @@ namespace SequenceMaker
             // rounded text.
             checkBoxIntervalStart.Checked = Properties.Settings.Default.IntervalStart;
             editBoxIntervalTime.Text = Properties.Settings.Default.IntervalTime;
+            UpdateIntervalTimer();
         }
 
 

@@ -62,7 +62,7 @@ namespace SequenceMaker.Tests
         [Fact]
         public void TheWholeSettingGoesToAFileAndComesBackWithItsInterval()
         {
-            Host host = TestHost.Start();
+            Host host = TestHost.StartVirtual(true);
             string file = Path.Combine(TestHost.NewFolder(), "setting.xml");
             host.Do("type editBoxIntervalTime 2.5");
             host.Do("type editBoxLanIp4 127.0.0.4");
@@ -77,6 +77,16 @@ namespace SequenceMaker.Tests
             host.Do("call SetSequenceMakerSetting r");
             Assert.Equal("2.5", host.Control("editBoxIntervalTime").Text);
             Assert.Equal("127.0.0.4", Properties.Settings.Default.InterfaceLanIp[3]);
+
+            // An interval start set by a macro starts the runs.
+            TestHost.Put(host, "B1=#START", "B2=#PLUS(E1)");
+            IntervalParameter interval = ((SequenceMakerParameter)host.Object("r")).IntervalParameter;
+            interval.Start = true;
+            interval.Time = 0.2;
+            host.Do("call SetSequenceMakerSetting r");
+            TestHost.Pump(() => TestHost.Cell(host, "E1") == "2", 5000);
+            host.Do("tick checkBoxIntervalStart off");
+            Assert.Equal("2", TestHost.Cell(host, "E1"));
         }
 
         [Fact]

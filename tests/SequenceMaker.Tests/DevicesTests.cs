@@ -39,11 +39,14 @@ namespace SequenceMaker.Tests
         [Fact]
         public void DigitalOutputsComeBackOnTheInputs()
         {
-            Host host = Start(false, "B1=#START", "B2=#OUTBYTE(0,165)", "B3=#INBYTE?(0)", "B4=#OUTBIT(9,1)", "B5=#INBIT?(9)", "B6=#POLLINBIT?(9,1)", "B7=#POLLINBYTE?(0,7,165)");
+            Host host = Start(false, "B1=#START", "B2=#OUTBYTE(0,165)", "B3=#INBYTE?(0)", "B4=#OUTBIT(9,1)", "B5=#INBIT?(9)", "B6=#POLLINBIT?(9,1)", "B7=#POLLINBYTE?(0,7,165)",
+                "B8=#POLLINBIT?(99,1)", "B9=#POLLINBYTE?(99,1)", "B10=#INBYTE?(0)");
             Assert.Equal("165", TestHost.Cell(host, "C3"));
             Assert.Equal("1", TestHost.Cell(host, "C5"));
             Assert.Equal("1", TestHost.Cell(host, "C6"));
             Assert.Equal("165", TestHost.Cell(host, "C7"));
+            // A failed poll read writes Error and the next command still runs.
+            Assert.Equal("Error\nError\n165", TestHost.Cell(host, "C8:C10").Replace("\r", ""));
             Assert.Equal(new[] { "DIO000" }, new ExportFunctions().GetContecDigitalIoDeviceName());
         }
 
@@ -72,9 +75,10 @@ namespace SequenceMaker.Tests
         [Fact]
         public void AnInstrumentsBinaryBlockBecomesAPictureValuesOrAFile()
         {
-            Host host = Start(true, "B1=#START", "B2=#IMG(DATA?)", "B3=#BIN(DATA?)", "B4=#FILE(DATA?)", "B5=#SENDBIN(4C 45 56 45 4C 20 37 0A)", "B6=#POLL?(LEVEL?,3,7)");
+            Host host = Start(true, "B1=#START", "B2=#IMG(DATA?)", "B3=#BIN(DATA?)", "B4=#FILE(DATA?)", "B5=#SENDBIN(4C 45 56 45 4C 20 37 0A)", "B6=#POLL?(LEVEL?,3,7)", "B7=HCOP:DATA?");
             byte[] picture = Instrument.Instrument.Picture();
-            Assert.Equal(1, Pictures(host));
+            // #IMG and the plain capture command HCOP:DATA? each paste a picture.
+            Assert.Equal(2, Pictures(host));
             Assert.Equal("42\t4D\t" + picture[2].ToString("X2"), TestHost.Cell(host, "C3:E3"));
             Assert.Equal(picture, File.ReadAllBytes(TestHost.Cell(host, "C4")));
             Assert.Equal("7", TestHost.Cell(host, "C6"));

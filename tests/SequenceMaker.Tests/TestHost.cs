@@ -59,6 +59,17 @@ namespace SequenceMaker.Tests
             }
         }
 
+        /// <summary>Pumps messages until done says so or the time is up.</summary>
+        public static void Pump(Func<bool> done, int milliseconds)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < milliseconds)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
         public static string Cell(Host host, string address)
         {
             return host.Show("Sheet1!" + address).TrimEnd('\r', '\n');

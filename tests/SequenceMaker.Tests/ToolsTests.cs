@@ -12,17 +12,6 @@ namespace SequenceMaker.Tests
     /// </summary>
     public class ToolsTests
     {
-        /// <summary>Pumps messages until done says so or the time is up.</summary>
-        private static void Pump(Func<bool> done, int milliseconds)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < milliseconds)
-            {
-                System.Windows.Forms.Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-        }
-
         /// <summary>The stand-ins of stubs/bin first on the path; what they are asked to open goes to the returned log.</summary>
         private static string StubBin()
         {
@@ -54,7 +43,7 @@ namespace SequenceMaker.Tests
             string log = StubBin();
             Host host = TestHost.Start();
             foreach (string button in new[] { "buttonDeviceManager", "buttonNetwork", "buttonManual", "buttonBrilavelWeb" }) host.Do("click " + button);
-            Pump(() => File.Exists(log) && File.ReadAllLines(log).Length == 4, 5000);
+            TestHost.Pump(() => File.Exists(log) && File.ReadAllLines(log).Length == 4, 5000);
             // The programs run side by side, so their lines come in any order.
             Assert.Equal(new[] { "devmgmt.msc ", "explorer.exe " + Properties.Resources.UrlManual, "explorer.exe " + Properties.Resources.UrlWeb, "ncpa.cpl " }.OrderBy(l => l),
                 File.ReadAllLines(log).OrderBy(l => l));
@@ -92,7 +81,7 @@ namespace SequenceMaker.Tests
                 UpdateServer.UpdateServer.Release("1.5", releases);
                 host.Do("press OK");
                 host.Do("click buttonVersion");
-                Pump(() => File.Exists(log), 20000);
+                TestHost.Pump(() => File.Exists(log), 20000);
                 Assert.Equal(new[] { "SequenceMaker: " + string.Format(Properties.Resources.MsgUpdateLatestVersion, "V1.00"),
                     "SequenceMaker: " + string.Format(Properties.Resources.MsgUpdateLatestVersionAvailable, "V1.05") }, host.Dialogs);
                 Assert.StartsWith("setup: started", File.ReadAllText(log));
@@ -115,10 +104,10 @@ namespace SequenceMaker.Tests
             TestHost.Put(host, "B1=#START", "B2=#PLUS(E1)");
             host.Do("type editBoxIntervalTime 0.2");
             host.Do("tick checkBoxIntervalStart on");
-            Pump(() => TestHost.Cell(host, "E1") == "3", 5000);
+            TestHost.Pump(() => TestHost.Cell(host, "E1") == "3", 5000);
             host.Do("tick checkBoxIntervalStart off");
             string runs = TestHost.Cell(host, "E1");
-            Pump(() => false, 600);
+            TestHost.Pump(() => false, 600);
             Assert.Equal("3", runs);
             Assert.Equal(runs, TestHost.Cell(host, "E1"));
         }

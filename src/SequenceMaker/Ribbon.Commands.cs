@@ -56,6 +56,9 @@ namespace SequenceMaker
                 InterfaceParameter interfaceSetting = new InterfaceParameter();
                 CommandGetInterfaceSetting(ref interfaceSetting, i + 1);
                 ShowInterfaceSetting(interfaceSetting, i);
+                // The boxes show the stored text, which the parameter's setters may have dropped.
+                ((RibbonComboBox)comboBoxRsSpeeds[i]).Text = Properties.Settings.Default.InterfaceRsSpeed[i];
+                ((RibbonEditBox)editBoxLanPorts[i]).Text = Properties.Settings.Default.InterfaceLanPort[i];
             }
         }
 
@@ -380,6 +383,8 @@ namespace SequenceMaker
             Properties.Settings.Default.Reset();
             ExtendSettings();
             Properties.Settings.Default.Save();
+            virtualInterfaceConfig.ClearVirtualCommands();
+            SaveVirtualInterfaceConfig();
             UpdateRsComport(false);
             LoadSettings();
         }

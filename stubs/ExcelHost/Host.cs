@@ -140,7 +140,9 @@ namespace ExcelHost
                     RibbonControlImpl dd = Control(arg);
                     int index = dd.Items.ToList().FindIndex(i => i.Label == text);
                     if (index < 0) throw new ArgumentException("no item " + text);
-                    dd.PerformSelect(index);
+                    // An item picked in a combo box becomes its text, as in Office.
+                    if (dd.Kind == "ComboBox") dd.PerformTextChange(text);
+                    else dd.PerformSelect(index);
                     return "";
                 case "tick":
                     RibbonControlImpl box = Control(arg);

@@ -24,6 +24,8 @@ namespace SequenceMaker.Tests
             host.Do("pick dropDownInterface2 LAN");
             host.Do("type editBoxLanIp2 127.0.0.1");
             host.Do("type editBoxLanPort2 5025");
+            host.Do("type comboBoxRsSpeed4 2400");
+            Assert.Equal(new[] { "4800", "9600", "14400", "19200", "38400", "57600", "115200" }, host.Control("comboBoxRsSpeed4").Items.Select(i => i.Label));
             host.Do("pick dropDownInterface3 GPIB (CONTEC)");
             host.Do("pick dropDownGpibContecBoardId3 2");
             Assert.Equal(new[] { "dropDownInterface2", "editBoxLanIp2", "editBoxLanPort2", "buttonVirtualCommand2" }.Take(3), Visible(host, 2).Take(3));
@@ -34,6 +36,8 @@ namespace SequenceMaker.Tests
             Assert.Equal("LAN", again.Control("dropDownInterface2").SelectedItem.Label);
             Assert.Equal("127.0.0.1", again.Control("editBoxLanIp2").Text);
             Assert.Equal("5025", again.Control("editBoxLanPort2").Text);
+            // A speed outside the parameter's list shows as stored.
+            Assert.Equal("2400", again.Control("comboBoxRsSpeed4").Text);
             Assert.Equal("2", again.Control("dropDownGpibContecBoardId3").SelectedItem.Label);
         }
 

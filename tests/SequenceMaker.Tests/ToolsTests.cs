@@ -55,7 +55,11 @@ namespace SequenceMaker.Tests
             Host host = TestHost.Start();
             host.Do("type editBoxTimeout 9");
             host.Do("pick dropDownInterface1 LAN");
+            host.Do("call CreateVirtualCommand -> v");
+            host.Do("set v.Command *IDN?");
+            host.Do("call SetVirtualCommand v 1 2");
             host.Do("click buttonReset");
+            Assert.Equal("", Ribbon.virtualInterfaceConfig.GetVirtualCommands(1)[1].Command);
             Assert.Equal("5", host.Control("editBoxTimeout").Text);
             Assert.Equal(Properties.Resources.NotUse, host.Control("dropDownInterface1").SelectedItem.Label);
             Assert.Equal(12, Properties.Settings.Default.InterfaceVisaDcl.Count);

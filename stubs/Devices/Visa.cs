@@ -56,7 +56,7 @@ namespace Ivi.Visa.Interop
         public byte[] Read(int Count)
         {
             try { return link.Read(Count); }
-            catch (TimeoutException) { throw new System.Runtime.InteropServices.COMException("VI_ERROR_TMO: Timeout expired before operation completed.", unchecked((int)0xBFFF0015)); }
+            catch (TimeoutException) { throw new System.Runtime.InteropServices.COMException("VI_ERROR_TMO: Timeout expired before operation completed.", unchecked((int)0x80040015)); }
         }
         public void Clear() { link.Clear(); }
         public void ControlREN(RENControlConst Mode) { }

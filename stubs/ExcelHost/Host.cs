@@ -35,8 +35,13 @@ namespace ExcelHost
         /// <summary>The host started last: only it answers dialogs.</summary>
         private static Host current;
 
-        public Host(string workbook, int languageId = 1033)
+        public Host(string workbook, int languageId = 1033, ConcurrentQueue<string> presses = null)
         {
+            Presses = presses ?? Presses;
+            // Dialogs are answered from the start: the add-in may show one while the book opens.
+            current = this;
+            dialogTimer.Tick += (s, e) => { if (current == this) AnswerDialog(); else dialogTimer.Stop(); };
+            dialogTimer.Start();
             Application.UILanguageId = languageId;
             Application.Macros["Concat"] = args => string.Join("", args.Select(a => System.Convert.ToString(a, CultureInfo.InvariantCulture)));
             Application.Macros["Twice"] = args => System.Convert.ToDouble(args[0], CultureInfo.InvariantCulture) * 2;
@@ -45,9 +50,6 @@ namespace ExcelHost
             AddIn.Start();
             Ribbon = AddIn.Ribbons[0];
             Application.Open(workbook);
-            current = this;
-            dialogTimer.Tick += (s, e) => { if (current == this) AnswerDialog(); else dialogTimer.Stop(); };
-            dialogTimer.Start();
         }
 
         public object GetService(Type serviceType) { return serviceType == typeof(Excel.Application) ? Application : null; }
@@ -254,6 +256,8 @@ namespace ExcelHost
             if (objects.ContainsKey(text)) return objects[text];
             text = text.Trim('"');
             if (type == typeof(object)) return text;
+            // A byte array as hex pairs, "56 4F 0A" or 56-4F-0A.
+            if (type == typeof(byte[])) return text.Split(new[] { ' ', '-' }, StringSplitOptions.RemoveEmptyEntries).Select(h => System.Convert.ToByte(h, 16)).ToArray();
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
@@ -308,7 +312,7 @@ namespace ExcelHost
             var context = new ApplicationContext();
             var ui = new System.Windows.Forms.Control();
             ui.CreateControl();
-            Host host = new Host(args[0], lang);
+            var presses = new ConcurrentQueue<string>();
             var lines = new BlockingCollection<string>();
             new Thread(() =>
             {
@@ -316,11 +320,12 @@ namespace ExcelHost
                 while ((line = Console.ReadLine()) != null)
                 {
                     string first = line.Trim().Split(' ')[0];
-                    if (first == "press" || first == "enter" || first == "fill") host.Presses.Enqueue(line.Trim());
+                    if (first == "press" || first == "enter" || first == "fill") presses.Enqueue(line.Trim());
                     else lines.Add(line);
                 }
                 lines.Add("quit");
             }) { IsBackground = true }.Start();
+            Host host = new Host(args[0], lang, presses);
             new Thread(() =>
             {
                 foreach (string raw in lines.GetConsumingEnumerable())

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;
 using ClosedXML.Excel;
 using Microsoft.Office.Core;
@@ -156,12 +157,12 @@ namespace ExcelStub
                     sheet = new Worksheet(sheet.Book, ws);
                     address = address.Substring(bang + 1);
                 }
-                try
+                // Excel's A1 references only: a cell (row 1 and up), a span of cells, whole columns or whole rows.
+                string[] parts = address.Split(':');
+                if (parts.Length <= 2 && (parts.All(XLHelper.IsValidA1Address) || parts.Length == 2 && (parts.All(XLHelper.IsValidColumn) || parts.All(XLHelper.IsValidRow))))
                 {
-                    IXLRange range = sheet.Sheet.Range(address);
-                    if (range != null) return new Range(sheet, range);
+                    return new Range(sheet, sheet.Sheet.Range(address));
                 }
-                catch (Exception) { }
                 IXLNamedRange named = sheet.Book.Book.NamedRanges.FirstOrDefault(n => string.Equals(n.Name, address, StringComparison.OrdinalIgnoreCase));
                 if (named != null)
                 {
@@ -177,6 +178,12 @@ namespace ExcelStub
         {
             string formula = Name.ToString().TrimStart('=');
             try { return Range[formula]; } catch (COMException) { }
+            // ISREF is true for what Range resolves; ClosedXML would take any letters and digits for a cell.
+            Match isref = Regex.Match(formula, @"^ISREF\((.*)\)$", RegexOptions.IgnoreCase);
+            if (isref.Success)
+            {
+                try { return Range[isref.Groups[1].Value] != null; } catch (COMException) { return false; }
+            }
             try
             {
                 object value = ActiveSheetImpl.Sheet.Evaluate(formula);
@@ -347,7 +354,7 @@ namespace ExcelStub
         public Excel.Range get_Offset(object RowOffset, object ColumnOffset)
         {
             int r = Row + Convert.ToInt32(RowOffset), c = Column + Convert.ToInt32(ColumnOffset);
-            if (r < 1 || c < 1 || r > XLHelper.MaxRowNumber || c > XLHelper.MaxColumnNumber) throw new COMException("Exception from HRESULT: 0x800A03EC", unchecked((int)0x800A03EC));
+            if (r < 1 || c < 1 || r + Cells.RowCount() - 1 > XLHelper.MaxRowNumber || c + Cells.ColumnCount() - 1 > XLHelper.MaxColumnNumber) throw new COMException("Exception from HRESULT: 0x800A03EC", unchecked((int)0x800A03EC));
             return new Range(Sheet, Sheet.Sheet.Range(r, c, r + Cells.RowCount() - 1, c + Cells.ColumnCount() - 1));
         }
 

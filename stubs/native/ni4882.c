@@ -14,7 +14,7 @@ static __thread int sta, cnt;
 /* Timeout codes T10us (1) .. T1000s (17) in milliseconds; 0 is none. */
 static int tmo_ms(int code)
 {
-    static const int fixed[] = { -1, 1, 1, 1, 1, 1, 1, 1, 1, 3, 10, 1000, 3000, 10000, 30000, 100000, 300000, 1000000 };
+    static const int fixed[] = { -1, 1, 1, 1, 1, 1, 3, 10, 30, 100, 300, 1000, 3000, 10000, 30000, 100000, 300000, 1000000 };
     return code >= 0 && code <= 17 ? fixed[code] : 1000;
 }
 
@@ -52,7 +52,8 @@ int ibrd(int ud, unsigned char *buf, int count)
     int n;
     if (bad(ud)) { sta = ERR; cnt = 0; return sta; }
     n = link_read(fds[ud], buf, count, tmo_ms(tmo_code[ud]));
-    if (n <= 0) { cnt = 0; sta = ERR | (n == 0 ? TIMO : 0); return sta; }
+    /* A read that times out completes with ERR, TIMO and CMPL, as the driver reports it. */
+    if (n <= 0) { cnt = 0; sta = ERR | (n == 0 ? TIMO | CMPL : 0); return sta; }
     cnt = n;
     sta = CMPL | (buf[n - 1] == '\n' ? END : 0);
     return sta;

@@ -93,7 +93,7 @@ namespace SequenceMaker.Tests
             File.WriteAllBytes(Path.Combine(folder, "beep.wav"), new byte[4]);
             File.WriteAllBytes(Path.Combine(folder, "pic.bmp"), Instrument.Instrument.Picture());
             host.Do("press OK");
-            TestHost.Put(host, "B1=#START", "B2=#SOUND(beep.wav)", "B3=#EXEC?(\"/bin/echo\", \"hi\")", "B4=#MSG(\"look\", \"pic.bmp\")", "B5=#EVAL?(5)");
+            TestHost.Put(host, "B1=#START", "B2=#SOUND(beep.wav)", "B3=#EXEC?(echo, \"hi\")", "B4=#MSG(\"look\", \"pic.bmp\")", "B5=#EVAL?(5)");
             host.Do("click buttonStart");
             Assert.Equal(Path.Combine(folder, "beep.wav"), System.Windows.Media.MediaPlayer.Played);
             Assert.Equal("hi", TestHost.Cell(host, "C3"));

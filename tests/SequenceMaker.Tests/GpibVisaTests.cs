@@ -32,10 +32,13 @@ namespace SequenceMaker.Tests
         public void AnNiGpibSlotTalksToTheInstrument()
         {
             Host host = Start("pick dropDownInterface1 GPIB (NI)", "pick dropDownGpibNiBoardId1 0", "pick dropDownGpibNiAddress1 5");
-            TestHost.Put(host, "B5=#GTL");
+            host.Do("type editBoxTimeout 2");
+            TestHost.Put(host, "B5=#GTL", "B6=#READ");
             host.Do("click buttonStart");
             AssertReplies(host);
             Assert.Empty(host.Dialogs);
+            // Nothing pending: the read ends at the timeout.
+            Assert.Equal("Timeout", TestHost.Cell(host, "C6"));
         }
 
         [Fact]
@@ -64,10 +67,12 @@ namespace SequenceMaker.Tests
             Host host = Start("click buttonVisaAddressUpdate1", "pick dropDownInterface1 VISA", "pick dropDownInterface2 VISA",
                 "type comboBoxVisaAddress1 TCPIP0::127.0.0.1::" + TestInstrument.Port + "::SOCKET", "type comboBoxVisaAddress2 GPIB0::5::INSTR");
             Assert.Equal(new[] { "TCPIP0::127.0.0.1::" + TestInstrument.Port + "::SOCKET", "GPIB0::5::INSTR" }, new ExportFunctions().GetVisaAddress());
-            TestHost.Put(host, "A5=#2", "B5=VOLT?");
+            host.Do("type editBoxTimeout 1");
+            TestHost.Put(host, "A5=#2", "B5=VOLT?", "B6=#READ");
             host.Do("click buttonStart");
             AssertReplies(host);
             Assert.Equal("1.5", TestHost.Cell(host, "C5"));
+            Assert.Equal("Timeout", TestHost.Cell(host, "C6"));
         }
 
         [Fact]

@@ -35,7 +35,12 @@ namespace SequenceMaker.Tests
         [Fact]
         public void JumpSubroutineAndEndSteerTheWalk()
         {
-            Host host = Run(TestHost.StartVirtual(true), "B1=#START", "B2=#SUB(D1)", "B3=#JUMP(B5)", "B4=#EVAL?(4)", "B5=#EVAL?(5)",
+            Host host = TestHost.StartVirtual(true);
+            // An address Excel refuses stops the run with the add-in's message; the next Start runs.
+            host.Do("press OK");
+            Run(host, "B1=#START", "B2=#JUMP(QQ0)");
+            Assert.Equal(new[] { "SequenceMaker: " + Properties.Resources.MsgErrNotJumping + " QQ0" }, host.Dialogs);
+            Run(host, "B1=#START", "B2=#SUB(D1)", "B3=#JUMP(B5)", "B4=#EVAL?(4)", "B5=#EVAL?(5)",
                 "B6=#END", "B7=#EVAL?(7)", "D1=#EVAL?(1)", "D2=#EVAL?(2)");
             Assert.Equal("1", TestHost.Cell(host, "E1"));
             Assert.Equal("2", TestHost.Cell(host, "E2"));

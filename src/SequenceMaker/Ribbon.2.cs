@@ -353,10 +353,11 @@ namespace SequenceMaker
         private void ShowInterfaceSetting(InterfaceParameter interfaceSetting, int interfaceNumber)
         {
             ((RibbonDropDown)dropDownInterfaces[interfaceNumber]).SelectedItemIndex = interfaceSetting.InterfaceType;
-            ((RibbonComboBox)comboBoxRsSpeeds[interfaceNumber]).Text = interfaceSetting.RsSpeed.ToString();
+            // The speed and port boxes show the stored text, which the parameter's setters may have dropped.
+            ((RibbonComboBox)comboBoxRsSpeeds[interfaceNumber]).Text = Properties.Settings.Default.InterfaceRsSpeed[interfaceNumber];
 
             ((RibbonEditBox)editBoxLanIps[interfaceNumber]).Text = interfaceSetting.LanIp;
-            ((RibbonEditBox)editBoxLanPorts[interfaceNumber]).Text = interfaceSetting.LanPort.ToString();
+            ((RibbonEditBox)editBoxLanPorts[interfaceNumber]).Text = Properties.Settings.Default.InterfaceLanPort[interfaceNumber];
 
             ((RibbonDropDown)dropDownGpibNiBoardIds[interfaceNumber]).SelectedItemIndex = interfaceSetting.GpibNiBoardId;
             ((RibbonDropDown)dropDownGpibNiAddresss[interfaceNumber]).SelectedItemIndex = interfaceSetting.GpibNiAddress;

@@ -56,9 +56,6 @@ namespace SequenceMaker
                 InterfaceParameter interfaceSetting = new InterfaceParameter();
                 CommandGetInterfaceSetting(ref interfaceSetting, i + 1);
                 ShowInterfaceSetting(interfaceSetting, i);
-                // The boxes show the stored text, which the parameter's setters may have dropped.
-                ((RibbonComboBox)comboBoxRsSpeeds[i]).Text = Properties.Settings.Default.InterfaceRsSpeed[i];
-                ((RibbonEditBox)editBoxLanPorts[i]).Text = Properties.Settings.Default.InterfaceLanPort[i];
             }
         }
 

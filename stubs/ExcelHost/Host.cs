@@ -42,6 +42,8 @@ namespace ExcelHost
             current = this;
             dialogTimer.Tick += (s, e) => { if (current == this) AnswerDialog(); else dialogTimer.Stop(); };
             dialogTimer.Start();
+            // The add-in reads the program folders from the Windows variable Path, ';'-separated.
+            Environment.SetEnvironmentVariable("Path", Environment.GetEnvironmentVariable("PATH").Replace(':', ';'));
             Application.UILanguageId = languageId;
             Application.Macros["Concat"] = args => string.Join("", args.Select(a => System.Convert.ToString(a, CultureInfo.InvariantCulture)));
             Application.Macros["Twice"] = args => System.Convert.ToDouble(args[0], CultureInfo.InvariantCulture) * 2;

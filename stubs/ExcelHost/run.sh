@@ -18,8 +18,6 @@ work="${SEQUENCEMAKER_WORKDIR:-$here/work}"
 mkdir -p "$work"
 export MONO_IOMAP=all
 export PATH="$(dirname "$here")/bin:$PATH"
-# The add-in reads the program folders from the Windows variable Path, ';'-separated.
-export Path="${PATH//:/;}"
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$work/registry}"
 export LD_PRELOAD="$here/bin/Debug/net48/libfakemodem.so${LD_PRELOAD:+:$LD_PRELOAD}"
 cd "$work"

@@ -354,8 +354,9 @@ namespace ExcelStub
         public Excel.Range get_Offset(object RowOffset, object ColumnOffset)
         {
             int r = Row + Convert.ToInt32(RowOffset), c = Column + Convert.ToInt32(ColumnOffset);
-            if (r < 1 || c < 1 || r + Cells.RowCount() - 1 > XLHelper.MaxRowNumber || c + Cells.ColumnCount() - 1 > XLHelper.MaxColumnNumber) throw new COMException("Exception from HRESULT: 0x800A03EC", unchecked((int)0x800A03EC));
-            return new Range(Sheet, Sheet.Sheet.Range(r, c, r + Cells.RowCount() - 1, c + Cells.ColumnCount() - 1));
+            int lastRow = r + Cells.RowCount() - 1, lastColumn = c + Cells.ColumnCount() - 1;
+            if (r < 1 || c < 1 || lastRow > XLHelper.MaxRowNumber || lastColumn > XLHelper.MaxColumnNumber) throw new COMException("Exception from HRESULT: 0x800A03EC", unchecked((int)0x800A03EC));
+            return new Range(Sheet, Sheet.Sheet.Range(r, c, lastRow, lastColumn));
         }
 
 

@@ -17,8 +17,6 @@ namespace SequenceMaker.Tests
         {
             folder = folder ?? NewFolder();
             Environment.SetEnvironmentVariable("SEQUENCEMAKER_SETTINGS", Path.Combine(folder, "user.xml"));
-            // The program folders as Windows gives them to the add-in (as run.sh does).
-            Environment.SetEnvironmentVariable("Path", Environment.GetEnvironmentVariable("PATH").Replace(':', ';'));
             return new Host(folder);
         }
 

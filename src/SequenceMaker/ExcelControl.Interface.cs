@@ -79,10 +79,8 @@ namespace SequenceMaker
                     passWidth = 0;
                     SetIdx(0);
                     execcell = startcell;
-                    if (outputcell != null)
-                    {
-                        ofs = 0;
-                    }
+                    // A new pass starts beside its commands, as the run does, until its #OUTPUT cell runs.
+                    outputcell = null;
                     continue;
                 }
 

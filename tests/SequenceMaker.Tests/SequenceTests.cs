@@ -62,18 +62,21 @@ namespace SequenceMaker.Tests
             host.Do("tick checkBoxOverWrite on");
             TestHost.Put(host, "H1=old", "H2=old");
             ((ExcelStub.Range)host.Application.Range["Sheet1!H2:I2"]).Cells.Merge();
-            Run(host, "B1=#START", "B2=#CLEAR(H1)", "B3=#CLEAR(I2)", "B4=#PLUS(E1)", "B5=#OUTPUT(F1)", "B6=#COUNT?", "B7=MEAS?", "B8=#OUTPUT(OFF)");
+            Run(host, "B1=#START", "B2=#CLEAR(H1)", "B3=#CLEAR(I2)", "B4=#PLUS(E1)", "B5=#COUNT?", "B6=#OUTPUT(F1)", "B7=MEAS?", "B8=#OUTPUT(OFF)");
             Assert.Equal("", TestHost.Cell(host, "H2"));
             Assert.Equal("3", TestHost.Cell(host, "E1"));
-            // Overwrite: each pass writes over the one before, #OUTPUT from its cell; the count runs from 0.
-            Assert.Equal("2\t1.5\t", TestHost.Cell(host, "F1:H1"));
+            // Overwrite: each pass writes over the one before, beside the commands until #OUTPUT, then
+            // from its cell; the count runs from 0.
+            Assert.Equal("2", TestHost.Cell(host, "C5"));
+            Assert.Equal("1.5\t\t", TestHost.Cell(host, "F1:H1"));
 
             // Without it, each pass writes in the columns after the one before; the time log
             // puts the time of each pass beside #START.
             host.Do("tick checkBoxOverWrite off");
             Properties.Settings.Default.OptionTimeLog = true;
-            Run(host, "B2=MEAS?", "B3=");
-            Assert.Equal("1.5\t1.5\t1.5\t", TestHost.Cell(host, "C2:F2"));
+            Run(host, "B2=#COUNT?", "B3=#OUTPUT(C9)", "B4=MEAS?", "B5=");
+            Assert.Equal("0\t1\t2\t", TestHost.Cell(host, "C2:F2"));
+            Assert.Equal("1.5\t1.5\t1.5\t", TestHost.Cell(host, "C9:F9"));
             Assert.All(TestHost.Cell(host, "C1:E1").Split('\t'), time => Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d\.\d{3}$", time));
         }
 

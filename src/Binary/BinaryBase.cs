@@ -120,7 +120,7 @@ namespace Binary {
 		// Returns:     処理結果 true=正常終了
 		//--------------------------------------------------------------------------
 		public bool Paste(float left, float top) {
-			string fileFullName;
+			string fileFullName = null;
 			bool ret = false;
 			try {
 				fileFullName = Path.GetTempFileName();
@@ -134,11 +134,14 @@ namespace Binary {
 							Type.Missing);
 					shape.ScaleWidth(1, Microsoft.Office.Core.MsoTriState.msoCTrue,
 							Type.Missing);
-					Delete(fileFullName);
 					ret = true;
 				}
 			} catch (Exception e1) {
 				MessageBox.Show(e1.Message, SequenceMaker.Properties.Resources.AppName, MessageBoxButtons.OK);
+			} finally {
+				if (fileFullName != null) {
+					Delete(fileFullName);
+				}
 			}
 			return ret;
 		}

@@ -15,6 +15,7 @@ namespace Camera {
 		/// previous one before it replaces it.
 		/// </summary>
 		private static UsbCamera camera = null; // カメラデバイス情報
+		private static SequenceMaker.Form_InterfaceOption previewForm = null; // the form that holds the preview's handlers
 
 		//--------------------------------------------------------------------------
 		// CameraInit
@@ -76,25 +77,31 @@ namespace Camera {
 					camera.Release();
 				}
 
-				// Each call adds another FormClosing and Resize handler. The handlers read the
+				// The FormClosing and Resize handlers are added once for each form. They read the
 				// static field, so they always act on the latest camera.
+				bool newForm = previewForm != form_option;
+				previewForm = form_option;
 				camera = new UsbCamera(index, format1);
 				//カメラフォームクローズ
-				form_option.FormClosing += new FormClosingEventHandler(
-					(s, ev) => {
-						//カメラ解除処理
-						camera.Release();
-					}
-				 );
+				if (newForm) {
+					form_option.FormClosing += new FormClosingEventHandler(
+						(s, ev) => {
+							//カメラ解除処理
+							camera.Release();
+						}
+					 );
+				}
 				// カメラのPreview を設定する
 				camera.SetPreviewControl(form_option.pictureBoxCameraPreview.Handle, form_option.pictureBoxCameraPreview.ClientSize);
 
 				//カメラ伸縮 イベント登録
-				form_option.pictureBoxCameraPreview.Resize += new EventHandler(
-					(s, ev) => {
-						camera.SetPreviewSize(form_option.pictureBoxCameraPreview.ClientSize);
-					}
-				 );
+				if (newForm) {
+					form_option.pictureBoxCameraPreview.Resize += new EventHandler(
+						(s, ev) => {
+							camera.SetPreviewSize(form_option.pictureBoxCameraPreview.ClientSize);
+						}
+					 );
+				}
 				// プレビュー開始する
 				camera.Start();
 			} catch (Exception) {
@@ -236,32 +243,35 @@ namespace Camera {
 			//一時ファイル名生成
 			fileFullName = Path.GetTempFileName();
 
-			//bitmap作成 => 一時ファイル
-			ret = ExecCapture(fileFullName);
-			//シートに貼付け処理
-			if (ret) {
-				Worksheet worksheet = SequenceMaker.Globals.ThisAddIn.Application.ActiveSheet as Microsoft.Office.Interop.Excel.Worksheet;
-				float width = 0;
-				float height = 0;
-				//図形の挿入
-				Shape shape = worksheet.Shapes.AddPicture(fileFullName, Microsoft.Office.Core.MsoTriState.msoCTrue, Microsoft.Office.Core.MsoTriState.msoCTrue, left, top, width, height);
-				//拡大率変更
-				shape.ScaleHeight(1, Microsoft.Office.Core.MsoTriState.msoCTrue,
-						Type.Missing);
-				shape.ScaleWidth(1, Microsoft.Office.Core.MsoTriState.msoCTrue,
-						Type.Missing);
+			try {
+				//bitmap作成 => 一時ファイル
+				ret = ExecCapture(fileFullName);
+				//シートに貼付け処理
+				if (ret) {
+					Worksheet worksheet = SequenceMaker.Globals.ThisAddIn.Application.ActiveSheet as Microsoft.Office.Interop.Excel.Worksheet;
+					float width = 0;
+					float height = 0;
+					//図形の挿入
+					Shape shape = worksheet.Shapes.AddPicture(fileFullName, Microsoft.Office.Core.MsoTriState.msoCTrue, Microsoft.Office.Core.MsoTriState.msoCTrue, left, top, width, height);
+					//拡大率変更
+					shape.ScaleHeight(1, Microsoft.Office.Core.MsoTriState.msoCTrue,
+							Type.Missing);
+					shape.ScaleWidth(1, Microsoft.Office.Core.MsoTriState.msoCTrue,
+							Type.Missing);
 
-				// The aspect ratio is locked before the width is set, so one assignment resizes
-				// both dimensions.
-				shape.LockAspectRatio = Microsoft.Office.Core.MsoTriState.msoTrue;
-				int ret_size = 0;
-				int.TryParse(size_pt, out ret_size);
-				if (ret_size > 0) {
-					shape.Width = (float)ret_size;
+					// The aspect ratio is locked before the width is set, so one assignment resizes
+					// both dimensions.
+					shape.LockAspectRatio = Microsoft.Office.Core.MsoTriState.msoTrue;
+					int ret_size = 0;
+					int.TryParse(size_pt, out ret_size);
+					if (ret_size > 0) {
+						shape.Width = (float)ret_size;
+					}
+					ret = true;
 				}
+			} finally {
 				//一時ファイル削除
 				Delete(fileFullName);
-				ret = true;
 			}
 			return ret;
 		}
@@ -324,8 +334,9 @@ namespace Camera {
 				//カメラの有効/無効の設定が無効の場合
 				return ret;
 			}
+			Bitmap bitmap = null;
+			UsbCamera usbCamera = null;
 			try {
-				Bitmap bitmap;
 				Stopwatch stopWatch = new Stopwatch();
 				stopWatch.Start();
 
@@ -342,7 +353,7 @@ namespace Camera {
 				UsbCamera.VideoFormat format1 = formats[0];
 
 				//カメラ情報を設定
-				UsbCamera usbCamera = new UsbCamera(index, format1);
+				usbCamera = new UsbCamera(index, format1);
 				//カメラを開催
 				usbCamera.Start();
 
@@ -353,21 +364,26 @@ namespace Camera {
 
 				// Capture skip (to adjust the exploser-setting)
 				for (int i = 0; i < 10; i++) {
-					usbCamera.GetBitmap();
+					usbCamera.GetBitmap().Dispose();
 					System.Threading.Thread.Sleep(10);
 				}
 
 				bitmap = usbCamera.GetBitmap();
 
-				usbCamera.Release();
-
-				// Bitmap.Save with only a path writes PNG data, whatever the file extension.
-				bitmap.Save(filePath);
+				// The file holds BMP data, as its .BMP name says.
+				bitmap.Save(filePath, System.Drawing.Imaging.ImageFormat.Bmp);
 
 				stopWatch.Stop();
 				ret = true;
 			} catch (Exception e1) {
 				MessageBox.Show(e1.Message, SequenceMaker.Properties.Resources.AppName, MessageBoxButtons.OK);
+			} finally {
+				if (bitmap != null) {
+					bitmap.Dispose();
+				}
+				if (usbCamera != null) {
+					usbCamera.Release();
+				}
 			}
 			return ret;
 		}

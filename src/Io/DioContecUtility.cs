@@ -50,38 +50,45 @@ namespace Io
                             string[] subKeyNames2 = registryKey3.GetSubKeyNames();
                             foreach (string text2 in subKeyNames2)
                             {
-                                string text3 = text + "\\" + text2;
-                                RegistryKey registryKey4 = registryKey.OpenSubKey(text3);
-                                if (registryKey4 == null)
+                                try
                                 {
-                                    continue;
-                                }
-                                // These casts assume the values are stored as DWORD and string; a
-                                // value of another type throws, and the catch below ends the whole
-                                // scan.
-                                int categoryType = (int)registryKey4.GetValue("CategoryType", 0);
-                                int deviceType = (int)registryKey4.GetValue("DeviceType", 0);
-                                string deviceName = (string)registryKey4.GetValue("DeviceName", "");
-                                registryKey4.Close();
-                                registryKey4.Dispose();
-                                // A device is kept only when CategoryType is 3 and DeviceType is
-                                // 1, 6 or 10; the default branch's continue skips to the next
-                                // device key.
-                                if (categoryType == 3)
-                                {
-                                    switch (deviceType)
+                                    string text3 = text + "\\" + text2;
+                                    RegistryKey registryKey4 = registryKey.OpenSubKey(text3);
+                                    if (registryKey4 == null)
                                     {
-                                        default:
-                                            if (deviceType != 10)
-                                            {
-                                                continue;
-                                            }
-                                            break;
-                                        case 1:
-                                        case 6:
-                                            break;
+                                        continue;
                                     }
-                                    DioContecInfoList.Add(new DioContecInfo(categoryType, deviceType, deviceName));
+                                    // These casts assume the values are stored as DWORD and string; a
+                                    // value of another type throws, and the catch below skips this
+                                    // device key only.
+                                    int categoryType = (int)registryKey4.GetValue("CategoryType", 0);
+                                    int deviceType = (int)registryKey4.GetValue("DeviceType", 0);
+                                    string deviceName = (string)registryKey4.GetValue("DeviceName", "");
+                                    registryKey4.Close();
+                                    registryKey4.Dispose();
+                                    // A device is kept only when CategoryType is 3 and DeviceType is
+                                    // 1, 6 or 10; the default branch's continue skips to the next
+                                    // device key.
+                                    if (categoryType == 3)
+                                    {
+                                        switch (deviceType)
+                                        {
+                                            default:
+                                                if (deviceType != 10)
+                                                {
+                                                    continue;
+                                                }
+                                                break;
+                                            case 1:
+                                            case 6:
+                                                break;
+                                        }
+                                        DioContecInfoList.Add(new DioContecInfo(categoryType, deviceType, deviceName));
+                                    }
+                                }
+                                catch
+                                {
+                                    // An unreadable device key, such as an access-denied one, is skipped.
                                 }
                             }
                         }

@@ -296,7 +296,7 @@ namespace SequenceMaker
 
         public bool Paste(float left, float top)
         {
-            string imgPath;
+            string imgPath = null;
             bool ret = false;
 
             try
@@ -321,9 +321,6 @@ namespace SequenceMaker
                 shape.ScaleHeight(1f, Microsoft.Office.Core.MsoTriState.msoCTrue, Type.Missing);
                 shape.ScaleWidth(1f, Microsoft.Office.Core.MsoTriState.msoCTrue, Type.Missing);
 
-                Delete(imgPath);
-
-
                 ret = true;
             }
             catch (Exception ex)
@@ -331,6 +328,10 @@ namespace SequenceMaker
                 MessageBox.Show(ex.Message, Properties.Resources.AppName);
             }
         END:
+            if (imgPath != null)
+            {
+                Delete(imgPath);
+            }
             return ret;
         }
 

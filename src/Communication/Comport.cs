@@ -20,8 +20,6 @@ namespace Communication
     /// </summary>
     public Comport()
     {
-      // Each call to GetComportNames appends to dinfo without clearing it, so calling it twice
-      // lists every port twice.
       dinfo.Clear();
     }
     /// <summary>
@@ -31,6 +29,9 @@ namespace Communication
     {
       // The pattern is unanchored, so it matches COM1 through COM999 anywhere in the device name.
       Regex rx1 = new Regex(@"(COM[1-9][0-9]?[0-9]?)");	//シリアルポートにマッチする正規表現
+
+      // Each call lists the ports anew.
+      dinfo.Clear();
 
       foreach (Win32DeviceMgmt.DeviceInfo d in Win32DeviceMgmt.GetAllCOMPorts())
       {

@@ -461,8 +461,8 @@ namespace Communication
 		private bool init_dcl;
 
 		/// <summary>
-		/// DeviceInfos is an instance field, so the open counts are only shared among opens made
-		/// through this same object.
+		/// DeviceInfos is shared by every instance, so the open counts cover all opens of a device
+		/// name and only the last close exits the device.
 		/// </summary>
 		GBIBWDM.CgpibCs.Cgpib gpib = new GBIBWDM.CgpibCs.Cgpib();
 
@@ -504,7 +504,7 @@ namespace Communication
 		/// <summary>
 		/// 機器ハンドル
 		/// </summary>
-		private System.Collections.Generic.Dictionary<string, DeviceInfo> DeviceInfos
+		private static System.Collections.Generic.Dictionary<string, DeviceInfo> DeviceInfos
 			= new System.Collections.Generic.Dictionary<string, DeviceInfo>();
 
 

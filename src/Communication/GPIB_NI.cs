@@ -291,6 +291,13 @@ namespace Communication
 			errMsg = "";
 			abort = false;
 
+			// receiveData null: nothing is received.
+			if (receiveData == null)
+			{
+				resultLength = 0;
+				return true;
+			}
+
 			int stat;
 			// タイムアウトを一時保存 (3：タイムアウト設定項目)
 			stat = GPIB_NI_4882.ibask(GpibDevice, 3, out oritimeout);

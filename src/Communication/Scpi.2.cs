@@ -73,17 +73,19 @@ namespace Communication
                     {
                         // The dialog is modal and runs on the calling thread, so the send blocks
                         // until the user answers.
-                        Form_Input form = new Form_Input(fullCommand.Trim(), "", 0);
-                        form.ShowDialog();
-
-                        // キャンセルの場合は、即終了
-                        if (form.DialogResult == System.Windows.Forms.DialogResult.Cancel)
+                        using (Form_Input form = new Form_Input(fullCommand.Trim(), "", 0))
                         {
-                            isAbort = true;
-                            break;
-                        }
+                            form.ShowDialog();
 
-                        response = form.Value;
+                            // キャンセルの場合は、即終了
+                            if (form.DialogResult == System.Windows.Forms.DialogResult.Cancel)
+                            {
+                                isAbort = true;
+                                break;
+                            }
+
+                            response = form.Value;
+                        }
                     }
 
                     break;

@@ -603,18 +603,20 @@ namespace Communication
                     // The dialog receives the original part of the received line, trimmed.
                     if (response.Trim().Equals(ResponseInput, StringComparison.OrdinalIgnoreCase))
                     {
-                        var f = new Form_Input(fullCommand.Trim(), "", 0);
-                        f.ShowDialog();
-                        // Cancel gives the text Abort and sets isAbort. result stays true, so the
-                        // caller treats this as a match and then stops processing.
-                        if (f.DialogResult == DialogResult.Cancel)
+                        using (var f = new Form_Input(fullCommand.Trim(), "", 0))
                         {
-                            response = "Abort";
-                            isAbort = true;
-                            break;
-                        }
+                            f.ShowDialog();
+                            // Cancel gives the text Abort and sets isAbort. result stays true, so the
+                            // caller treats this as a match and then stops processing.
+                            if (f.DialogResult == DialogResult.Cancel)
+                            {
+                                response = "Abort";
+                                isAbort = true;
+                                break;
+                            }
 
-                        response = f.Value;
+                            response = f.Value;
+                        }
                     }
                     else if (response.Trim().StartsWith(ResponseMacroExec))
                     {
@@ -666,10 +668,10 @@ namespace Communication
                                 p1[10], p1[11], p1[12], p1[13], p1[14], p1[15], p1[16], p1[17], p1[18], p1[19],
                                 p1[20], p1[21], p1[22], p1[23], p1[24], p1[25], p1[26], p1[27], p1[28], p1[29], p1[30]);
 
-                            // All arguments are passed as strings. Any exception in this try,
-                            // including one from converting the result to text, gives the reply
-                            // Error and sets isAbort.
-                            response = rc.ToString();
+                            // All arguments are passed as strings. Any exception from Run gives
+                            // the reply Error and sets isAbort; a macro that returns no value
+                            // answers with empty text.
+                            response = Convert.ToString((object)rc);
                         }
                         catch (Exception)
                         {

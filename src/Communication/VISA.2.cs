@@ -55,8 +55,10 @@ namespace Communication
             }
             catch (Exception e)
             {
-                // On failure the method returns false with the exception text in errMsg.
+                // On failure the method returns false with the exception text in errMsg, and a
+                // partly opened session is released.
                 errMsg = e.Message;
+                CloseInterface();
             }
 
             return result;

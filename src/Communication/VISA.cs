@@ -99,8 +99,9 @@ namespace Communication
 			{
 				if (Session != null)
 				{
-					// The I/O session is closed before its COM wrappers are released.
-					Session.IO.Close();
+					// The I/O session, when one was opened, is closed before its COM wrappers are
+					// released.
+					Session.IO?.Close();
 					if (Marshal.IsComObject(Session)) Marshal.ReleaseComObject(Session);
 					if (Marshal.IsComObject(Resource)) Marshal.ReleaseComObject(Resource);
 					Session = null;

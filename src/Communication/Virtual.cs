@@ -158,17 +158,19 @@ namespace Communication
 						// with trailing text, Response stays empty but is still registered.
 						if (VirtualCommands[index].Command.Length == strMsg.Length)
 						{
-							var form = new Form_Input(strMsg.Trim(), "", 0);
-							form.ShowDialog();
+							using (var form = new Form_Input(strMsg.Trim(), "", 0))
+							{
+								form.ShowDialog();
 
-							if (form.DialogResult == DialogResult.Cancel)
-							{
-								errMsg = "Abort";
-								ret = false;
-							}
-							else
-							{
-								Response = form.Value;
+								if (form.DialogResult == DialogResult.Cancel)
+								{
+									errMsg = "Abort";
+									ret = false;
+								}
+								else
+								{
+									Response = form.Value;
+								}
 							}
 						}
 					}
@@ -218,12 +220,12 @@ namespace Communication
 							object value = Globals.ThisAddIn.Application.Run(execArgs[0], execArgs[1], execArgs[2], execArgs[3], execArgs[4], execArgs[5], execArgs[6], execArgs[7], execArgs[8], execArgs[9]
 																		   , execArgs[10], execArgs[11], execArgs[12], execArgs[13], execArgs[14], execArgs[15], execArgs[16], execArgs[17], execArgs[18], execArgs[19]
 																		   , execArgs[20], execArgs[21], execArgs[22], execArgs[23], execArgs[24], execArgs[25], execArgs[26], execArgs[27], execArgs[28], execArgs[29], execArgs[30]);
-							Response = value.ToString();
+							// A macro that returns no value answers with empty text.
+							Response = Convert.ToString(value);
 						}
 						catch(Exception)
 						{
-							// Any exception from Run, or from turning its result into text, ends
-							// here.
+							// Any exception from Run ends here.
 							errMsg = "Error";
 							ret = false;
 						}
@@ -278,40 +280,41 @@ namespace Communication
 			errMsg = "";
 			abort = false;
 
-			var openFileDialog = new OpenFileDialog()
+			using (var openFileDialog = new OpenFileDialog()
 			{
 				Filter = SequenceMaker.Properties.Resources.CaptionFilterAllFile,
 				Title = SequenceMaker.Properties.Resources.Receive,
 				RestoreDirectory = true
-			};
-
-			if (openFileDialog.ShowDialog() == DialogResult.Cancel)
+			})
 			{
-				resultLength = 0;
-				SetErrorMessage("Abort", "");
-				return false;
-			}
-
-			try
-			{
-				using (var fileStream = new System.IO.FileStream(openFileDialog.FileName, System.IO.FileMode.Open))
+				if (openFileDialog.ShowDialog() == DialogResult.Cancel)
 				{
-					using (var binaryReader = new System.IO.BinaryReader(fileStream))
-					{
-						// A single Read can return fewer bytes than asked for when the file is
-						// shorter, and resultLength is the count actually copied.
-						resultLength = binaryReader.Read(receiveData, 0, receiveLength);
-					}
+					resultLength = 0;
+					SetErrorMessage("Abort", "");
+					return false;
 				}
-				bRet = true;
-			}
-			catch (Exception ex)
-			{
-				SetErrorMessage("Error", ex.Message);
-				bRet = false;
-			}
 
-			return bRet;
+				try
+				{
+					using (var fileStream = new System.IO.FileStream(openFileDialog.FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+					{
+						using (var binaryReader = new System.IO.BinaryReader(fileStream))
+						{
+							// A single Read can return fewer bytes than asked for when the file is
+							// shorter, and resultLength is the count actually copied.
+							resultLength = binaryReader.Read(receiveData, 0, receiveLength);
+						}
+					}
+					bRet = true;
+				}
+				catch (Exception ex)
+				{
+					SetErrorMessage("Error", ex.Message);
+					bRet = false;
+				}
+
+				return bRet;
+			}
 		}
 
 		/// <summary>

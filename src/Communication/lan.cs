@@ -33,8 +33,8 @@ namespace Communication
                 {
                     LanSocket = new TcpClient();
                     LanSocket.NoDelay = true;
-                    // Waits at most 3000 ms for the connect; on timeout the pending attempt is
-                    // left running and false is returned with "Connection timeout".
+                    // Waits at most 3000 ms for the connect; on timeout the socket is closed
+                    // and false is returned with "Connection timeout".
                     if (LanSocket.ConnectAsync(ipAdd, Convert.ToInt32(port)).Wait(3000))
                     {
                         ret = true;
@@ -42,6 +42,7 @@ namespace Communication
                     else
                     {
                         errMsg = "Connection timeout";
+                        LanSocket.Close();
                     }
                 }
             }
@@ -51,6 +52,7 @@ namespace Communication
                 // code leaves just the exception text.
                 int sizeErrorCode = WSAGetLastError();
                 errMsg = sizeErrorCode == 0 ? e.Message : string.Format("{0}({1:D})", e.Message, sizeErrorCode);
+                LanSocket?.Close();
             }
             return ret;
         }
@@ -125,6 +127,9 @@ namespace Communication
             {
                 msgBuf.Clear();
                 errMsg = "";
+                // One decoder for the whole reply keeps a multibyte character split across two
+                // reads whole.
+                Decoder decoder = Encoding.GetEncoding(charset).GetDecoder();
 
                 abort = false;
                 swto.Start();
@@ -137,9 +142,9 @@ namespace Communication
                     {
                         resultLength = LanSocket.GetStream().Read(buffer, 0, buffer.Length);
 
-                        // Each chunk is decoded on its own, so a multibyte character split across
-                        // two reads may not decode as it was sent.
-                        BufferWriteString(Encoding.GetEncoding(charset).GetString(buffer, 0, resultLength));
+                        char[] chars = new char[decoder.GetCharCount(buffer, 0, resultLength)];
+                        decoder.GetChars(buffer, 0, resultLength, chars, 0);
+                        BufferWriteString(new string(chars));
                     }
                     // Reads back one character from msgBuf each pass, and the loop ends only when
                     // that character completes the terminator.

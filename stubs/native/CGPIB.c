@@ -15,8 +15,11 @@ static const char *terminator(short delim)
     return delim == 1 ? "\n" : delim == 2 ? "\r" : delim == 3 ? "\r\n" : "";
 }
 
-int GpibInit(const char *name, short *id) { (void)name; *id = 1; return 0; }
-int GpibExit(short id) { (void)id; return 0; }
+/* One board: its devices answer only while it is open (between GpibInit and GpibExit). */
+static int opened;
+
+int GpibInit(const char *name, short *id) { (void)name; *id = 1; opened = 1; return 0; }
+int GpibExit(short id) { (void)id; opened = 0; return 0; }
 
 int GpibGetErrorString(int code, char *text) { sprintf(text, "CGPIB error %d", code); return 0; }
 
@@ -43,7 +46,7 @@ int GpibSetEscape(short eqp, short enable, short key, int code) { (void)eqp; (vo
 int GpibSendData(short eqp, int *length, const unsigned char *data)
 {
     const char *t = terminator(delims[eqp]);
-    if (fds[eqp] <= 0) return 3;
+    if (!opened || fds[eqp] <= 0) return 3;
     if (send(fds[eqp], data, *length, 0) != *length) return 3;
     if (*t && send(fds[eqp], t, strlen(t), 0) < 0) return 3;
     return 0;
@@ -53,7 +56,7 @@ int GpibSendData(short eqp, int *length, const unsigned char *data)
 int GpibRecData(short eqp, int *length, unsigned char *data)
 {
     int got = 0, n;
-    if (fds[eqp] <= 0) return 3;
+    if (!opened || fds[eqp] <= 0) return 3;
     while (got < *length) {
         n = link_read(fds[eqp], data + got, delims[eqp] ? 1 : *length - got, timeouts[eqp]);
         if (n < 0) return 3;

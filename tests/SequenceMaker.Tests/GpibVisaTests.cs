@@ -47,6 +47,11 @@ namespace SequenceMaker.Tests
             Host host = Start("pick dropDownInterface1 GPIB (CONTEC)", "pick dropDownGpibContecBoardId1 1", "pick dropDownGpibContecAddress1 6");
             host.Do("click buttonStart");
             AssertReplies(host);
+            // Two slots on one board: closing one leaves the board open for the other.
+            foreach (string line in new[] { "pick dropDownInterface2 GPIB (CONTEC)", "pick dropDownGpibContecBoardId2 1", "pick dropDownGpibContecAddress2 7",
+                "call InterfaceOpen 1", "call InterfaceOpen 2", "call InterfaceClose 1" }) host.Do(line);
+            Assert.Equal("SendReceiveMessage = 0; receiveMessage = " + Instrument.Instrument.Identity, host.Do("call SendReceiveMessage 2 *IDN? \"\""));
+            host.Do("call InterfaceClose 2");
 
             File.Copy("CGPIB.dll", "APIGPIB1.dll", true);
             try

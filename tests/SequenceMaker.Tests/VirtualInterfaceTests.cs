@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using Communication;
+using ExcelHost;
 using Xunit;
 
 namespace SequenceMaker.Tests
@@ -29,6 +31,34 @@ namespace SequenceMaker.Tests
             Assert.Equal("long", virtualInterface.MsgBuf);
             virtualInterface.SendQueryMsg("MEASURE", 1000, Comm.SEND_OPTION.AUTO);
             Assert.Equal("short", virtualInterface.MsgBuf);
+        }
+
+        [Fact]
+        public void AMacroEntryRunsItsMacroAndABinaryReplyIsReadFromTheChosenFile()
+        {
+            Host host = null;
+            foreach (bool scpi in new[] { true, false })
+            {
+                host = TestHost.StartVirtual(scpi, "PROC?", "${MACRO} Proc", "DATA?", "");
+                int calls = 0;
+                // A procedure: it returns no value.
+                host.Application.Macros["Proc"] = args => { calls++; return null; };
+                host.Do("call InterfaceOpen 1");
+                // The rest of the line is answered too.
+                Assert.Equal("SendReceiveMessage = 0; receiveMessage = " + (scpi ? ";1" : ""), host.Do("call SendReceiveMessage 1 \"PROC?;*OPC?\" \"\""));
+                Assert.Equal(1, calls);
+            }
+            string file = Path.Combine(TestHost.NewFolder(), "reply.bin");
+            File.WriteAllBytes(file, new byte[] { 0x41, 0x42, 0x43 });
+            host.Do("enter FileName " + file);
+            host.Do("press Open");
+            // Another program holds the file open for reading.
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                TestHost.Put(host, "B1=#START", "B2=#BIN(DATA?,3)");
+                host.Do("click buttonStart");
+            }
+            Assert.Equal("41\t42\t43", TestHost.Cell(host, "C2:E2"));
         }
     }
 }

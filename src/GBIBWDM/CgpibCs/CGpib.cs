@@ -360,10 +360,7 @@ namespace GBIBWDM.CgpibCs
             pshPrmAddr = 0;
             pshScdAddr = 0;
             pshDelim = 0;
-            // The native status is not passed on, and this method always returns 0. Callers cannot
-            // tell failure from the zeroed outputs alone.
-            GpibGetEquipment(shEqpId, ref pshPrmAddr, ref pshScdAddr, ref pshDelim);
-            return 0;
+            return GpibGetEquipment(shEqpId, ref pshPrmAddr, ref pshScdAddr, ref pshDelim);
         }
 
         public int SendIFC(short shDevId, short shIfcTime)
@@ -401,9 +398,8 @@ namespace GBIBWDM.CgpibCs
         public int RecData(short shId, ref int plnRecLen, out string pchRecBuf)
         {
             pchRecBuf = new string('0', 1);
-            // The receive buffer has a fixed capacity of 256 characters, whatever length is
-            // requested in plnRecLen.
-            StringBuilder pchRecData = new StringBuilder(256);
+            // The receive buffer holds at least the requested length.
+            StringBuilder pchRecData = new StringBuilder(System.Math.Max(256, plnRecLen));
             int retVal = GpibRecData(shId, ref plnRecLen, pchRecData);
             if (retVal == 0)
             {

@@ -1708,6 +1708,7 @@ namespace SequenceMaker
                     bool bitval = false;
                     if (dio.InputData(bitno, ref bitval) != 0)
                     {
+                        dio.CloseDevice();
                         SimpleOutput("Error");
                         return result;
                     }
@@ -1751,6 +1752,7 @@ namespace SequenceMaker
                     byte byteval = 0;
                     if (dio.InputData(byteno, ref byteval) != 0)
                     {
+                        dio.CloseDevice();
                         SimpleOutput("Error");
                         return result;
                     }
@@ -1812,6 +1814,7 @@ namespace SequenceMaker
                     }
                     if (dio.OutputData(bitno, Convert.ToBoolean(bitval)) != 0)
                     {
+                        dio.CloseDevice();
                         SimpleOutput("Error");
                         return result;
                     }
@@ -1864,6 +1867,7 @@ namespace SequenceMaker
                     }
                     if (dio.OutputData(byteno, byteval) != 0)
                     {
+                        dio.CloseDevice();
                         SimpleOutput("Error");
                         return result;
                     }
@@ -2341,11 +2345,11 @@ namespace SequenceMaker
             }
             catch (Exception)
             {
+                // SimpleOutput has already moved on to the next cell.
                 SimpleOutput("Error");
+                return;
             }
 
-            // After a failed play, SimpleOutput has already advanced idx, so this second SetIdx
-            // skips one more cell.
             SetIdx(idx + 1);
         }
 

@@ -40,6 +40,8 @@ namespace SequenceMaker
                 };
 
                 timer.Tick += new EventHandler(OnTimerElapsed);
+                // A dialog closed before the timer fires takes its timer with it.
+                FormClosed += (s, ev) => timer.Dispose();
                 timer.Start();
             }
         }

@@ -91,7 +91,7 @@ namespace SequenceMaker
                 d = d - 0.5;
             }
 
-            return d;
+            return Math.Truncate(d);
         }
 
         public static string GetNumString(string str)

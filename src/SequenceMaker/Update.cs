@@ -82,6 +82,12 @@ namespace SequenceMaker
             // Check if the latest version
             if (!CheckLatestVersion(uriLatest))
             {
+                // A check that failed says so instead of reporting the latest version.
+                if (latest_ver_setup == null)
+                {
+                    if (dispmsg) _ = MessageBox.Show(Resources.MsgUpdateNotConnectedInternet, AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
                 if (dispmsg) _ = MessageBox.Show(string.Format(Resources.MsgUpdateLatestVersion, GetVersionString(Assembly.GetExecutingAssembly().GetName().Version.ToString())), AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
@@ -141,6 +147,7 @@ namespace SequenceMaker
             try
             {
                 var uriLatestExec = new Uri(string.Format("{0}{1}{2}", uri, PathGetItemLatestVersion, WebUtility.UrlEncode(Model)));
+                this.webclient?.Dispose();
                 this.webclient = new WebClient();
 
                 // Get latest version setup from server
@@ -159,6 +166,7 @@ namespace SequenceMaker
             }
             catch (Exception)
             {
+                latest_ver_setup = null;
                 return false;
             }
 
@@ -296,6 +304,7 @@ namespace SequenceMaker
                 progress.Show();
 
                 var uriLatestExec = new Uri(string.Format("{0}{1}{2}", uri, PathGetItemPublicDownload, WebUtility.UrlEncode(Model)));
+                this.webclient?.Dispose();
                 this.webclient = new WebClient();
                 this.webclient.DownloadProgressChanged += setup_download_progress_changed;
                 this.webclient.DownloadFileCompleted += setup_download_completed;
@@ -336,9 +345,19 @@ namespace SequenceMaker
                 return;
             }
 
-            // Extract the zip file
-            ZipFile.ExtractToDirectory(Path.Combine(FolderTemporary, FileDownloadZipLocal), Path.Combine(FolderTemporary, FolderExtract));
-            File.Delete(Path.Combine(FolderTemporary, FileDownloadZipLocal));
+            try
+            {
+                // Extract the zip file
+                ZipFile.ExtractToDirectory(Path.Combine(FolderTemporary, FileDownloadZipLocal), Path.Combine(FolderTemporary, FolderExtract));
+                File.Delete(Path.Combine(FolderTemporary, FileDownloadZipLocal));
+            }
+            catch (Exception)
+            {
+                // A damaged archive, or an extract folder already there, fails as the download does.
+                _ = MessageBox.Show(Resources.MsgUpdateDownloadFailed, AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Flag_Setup = false;
+                return;
+            }
 
             // Search exe file in extract folder
             string exe_file = Directory.GetFiles(Path.Combine(FolderTemporary, FolderExtract), "*.exe").FirstOrDefault();

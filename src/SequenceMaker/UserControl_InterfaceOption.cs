@@ -224,23 +224,25 @@ namespace SequenceMaker
             List<VirtualCommand> vc = Ribbon.virtualInterfaceConfig.GetVirtualCommands(this.InterfaceNo);
 
             //仮想コマンドの編集
-            Form_VirtualCommand frm = new Form_VirtualCommand(this.InterfaceNo, vc.DeepClone());
-            // The dialog edits a deep copy, so a cancelled edit leaves the stored commands
-            // untouched.
-            frm.ShowDialog();
-            // Only Cancel discards; any other result stores frm.VirtualCommands for this slot and
-            // then saves the whole virtual interface configuration.
-            if(frm.DialogResult == DialogResult.Cancel)
+            using (Form_VirtualCommand frm = new Form_VirtualCommand(this.InterfaceNo, vc.DeepClone()))
             {
-                //仮想コマンドの編集中止
-                return;
+                // The dialog edits a deep copy, so a cancelled edit leaves the stored commands
+                // untouched.
+                frm.ShowDialog();
+                // Only Cancel discards; any other result stores frm.VirtualCommands for this slot and
+                // then saves the whole virtual interface configuration.
+                if(frm.DialogResult == DialogResult.Cancel)
+                {
+                    //仮想コマンドの編集中止
+                    return;
+                }
+
+                //仮想コマンドの変更箇所
+                Ribbon.virtualInterfaceConfig.SetVirtualCommands(this.InterfaceNo, frm.VirtualCommands);
+
+                //Excelの設定に保存
+                Globals.Ribbons.Ribbon.SaveVirtualInterfaceConfig();
             }
-
-            //仮想コマンドの変更箇所
-            Ribbon.virtualInterfaceConfig.SetVirtualCommands(this.InterfaceNo, frm.VirtualCommands);
-
-            //Excelの設定に保存
-            Globals.Ribbons.Ribbon.SaveVirtualInterfaceConfig();
         }
     }
 }

@@ -29,12 +29,15 @@ namespace StringExtensions
         {
             val = 0;
             // Parsing goes through double so that decimal text and the mul scale work; Tools.Round
-            // is applied before the cast, and the cast does not check range, so values outside
-            // short are not reported as failures.
+            // is applied before the cast, and a value outside short fails.
             var ret = StringToValue(str, out double dVal, mul);
             if (ret)
             {
                 dVal = Tools.Round(dVal);
+                ret = dVal >= short.MinValue && dVal <= short.MaxValue;
+            }
+            if (ret)
+            {
                 val = (short)dVal;
             }
             return ret;
@@ -53,6 +56,10 @@ namespace StringExtensions
             if (ret)
             {
                 dVal = Tools.Round(dVal);
+                ret = dVal >= int.MinValue && dVal <= int.MaxValue;
+            }
+            if (ret)
+            {
                 val = (int)dVal;
             }
             return ret;
@@ -71,6 +78,11 @@ namespace StringExtensions
             if (ret)
             {
                 dVal = Tools.Round(dVal);
+                // long.MaxValue as a double is 2^63, one past the range.
+                ret = dVal >= long.MinValue && dVal < long.MaxValue;
+            }
+            if (ret)
+            {
                 val = (long)dVal;
             }
             return ret;

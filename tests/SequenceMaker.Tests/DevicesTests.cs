@@ -40,13 +40,15 @@ namespace SequenceMaker.Tests
         public void DigitalOutputsComeBackOnTheInputs()
         {
             Host host = Start(false, "B1=#START", "B2=#OUTBYTE(0,165)", "B3=#INBYTE?(0)", "B4=#OUTBIT(9,1)", "B5=#INBIT?(9)", "B6=#POLLINBIT?(9,1)", "B7=#POLLINBYTE?(0,7,165)",
-                "B8=#POLLINBIT?(99,1)", "B9=#POLLINBYTE?(99,1)", "B10=#INBYTE?(0)");
+                "B8=#POLLINBIT?(99,1)", "B9=#POLLINBYTE?(99,1)", "B10=#INBYTE?(0)", "B11=#INBIT?(65545)");
             Assert.Equal("165", TestHost.Cell(host, "C3"));
             Assert.Equal("1", TestHost.Cell(host, "C5"));
             Assert.Equal("1", TestHost.Cell(host, "C6"));
             Assert.Equal("165", TestHost.Cell(host, "C7"));
             // A failed poll read writes Error and the next command still runs.
             Assert.Equal("Error\nError\n165", TestHost.Cell(host, "C8:C10").Replace("\r", ""));
+            // A bit number past the 16-bit range is no bit.
+            Assert.Equal("Error", TestHost.Cell(host, "C11"));
             Assert.Equal(new[] { "DIO000" }, new ExportFunctions().GetContecDigitalIoDeviceName());
         }
 

@@ -90,6 +90,14 @@ namespace SequenceMaker.Tests
                     "SequenceMaker: " + string.Format(Properties.Resources.MsgUpdateLatestVersionAvailable, "V1.05") }, host.Dialogs);
                 Assert.StartsWith("setup: started", File.ReadAllText(log));
 
+                // A damaged release archive fails as a download does.
+                File.WriteAllBytes(Path.Combine(releases, "SequenceMaker_V1.6.zip"), new byte[] { 1, 2, 3 });
+                host.Do("press OK");
+                host.Do("press OK");
+                host.Do("click buttonVersion");
+                TestHost.Pump(() => host.Dialogs.Count == 4, 20000);
+                Assert.Equal("SequenceMaker: " + Properties.Resources.MsgUpdateDownloadFailed, host.Dialogs.Last());
+
                 server.Stop();
                 host.Do("press OK");
                 host.Do("click buttonVersion");

@@ -85,7 +85,7 @@ namespace SequenceMaker.Tests
                 UpdateServer.UpdateServer.Release("1.5", releases);
                 host.Do("press OK");
                 host.Do("click buttonVersion");
-                TestHost.Pump(() => File.Exists(log), 20000);
+                TestHost.Pump(() => File.Exists(log) && File.ReadAllText(log).Length > 0, 20000);
                 Assert.Equal(new[] { "SequenceMaker: " + string.Format(Properties.Resources.MsgUpdateLatestVersion, "V1.00"),
                     "SequenceMaker: " + string.Format(Properties.Resources.MsgUpdateLatestVersionAvailable, "V1.05") }, host.Dialogs);
                 Assert.StartsWith("setup: started", File.ReadAllText(log));

@@ -164,6 +164,14 @@ namespace SequenceMaker
 
             // The checkbox and edit box are set from the values just stored, so they show the
             // rounded text.
+            ShowIntervalSetting();
+        }
+
+        /// <summary>
+        /// Shows the stored interval setting in its ribbon controls and starts or stops the timer.
+        /// </summary>
+        private void ShowIntervalSetting()
+        {
             checkBoxIntervalStart.Checked = Properties.Settings.Default.IntervalStart;
             editBoxIntervalTime.Text = Properties.Settings.Default.IntervalTime;
             UpdateIntervalTimer();

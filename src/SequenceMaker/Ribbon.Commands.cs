@@ -47,9 +47,7 @@ namespace SequenceMaker
             checkBoxOverWrite.Checked = Properties.Settings.Default.OptionOverWrite;
             checkBoxSeparateComma.Checked = Properties.Settings.Default.OptionSeparateComma;
 
-            checkBoxIntervalStart.Checked = Properties.Settings.Default.IntervalStart;
-            editBoxIntervalTime.Text = Properties.Settings.Default.IntervalTime;
-            UpdateIntervalTimer();
+            ShowIntervalSetting();
 
             for (int i = 0; i < InterfaceCount; i++)
             {

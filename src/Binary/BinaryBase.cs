@@ -92,7 +92,7 @@ namespace Binary {
 			return false;
 		}
 		//--------------------------------------------------------------------------
-		// CaptureSend
+		// Receive
 		//
 		// Module:      Capture
 		// Date:        2019/07/15

@@ -18,7 +18,7 @@ namespace Binary {
 		public Ieee4882Binary() {
 		}
 		//--------------------------------------------------------------------------
-		// CaptureSend
+		// Receive
 		//
 		// Module:      Capture
 		// Date:        2019/07/15

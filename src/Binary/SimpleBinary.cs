@@ -15,7 +15,7 @@ namespace Binary {
 		public SimpleBinary() {
 		}
 		//--------------------------------------------------------------------------
-		// CaptureSend
+		// Receive
 		//
 		// Module:      Capture
 		// Date:        2019/07/15
@@ -28,7 +28,6 @@ namespace Binary {
 		// Returns:     処理結果 true=正常終了
 		//--------------------------------------------------------------------------
 		public override bool Receive(Communication.Comm communication, string command, long timeout, int receiveLength = 0) {
-			byte[] buf = new byte[1];
 			bool abort = false;
 			int readSize = 0;
 

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -35,7 +34,7 @@ namespace Camera {
 		}
 
 		//--------------------------------------------------------------------------
-		// Camera_Preview
+		// CameraPreview
 		//
 		// Module:      オプション - Camera設定
 		// Date:        14 Sep, 2024
@@ -110,7 +109,7 @@ namespace Camera {
 		}
 
 		//--------------------------------------------------------------------------
-		// MyCamera_Select
+		// CameraSelect
 		//
 		// Module:      オプション - Camera設定
 		// Date:        13 Sep, 2024
@@ -196,7 +195,7 @@ namespace Camera {
 		}
 
 		//--------------------------------------------------------------------------
-		// Camera_GetIndex
+		// GetSelectedCameraIndex
 		//
 		// Module:      オプション - Camera設定
 		// Date:        13 Sep, 2024
@@ -226,7 +225,7 @@ namespace Camera {
 		}
 
 		//--------------------------------------------------------------------------
-		// CameraPaste
+		// Paste
 		//
 		// Module:      カメラシーケンス コマンド
 		// Date:        14 Sep, 2024
@@ -265,7 +264,7 @@ namespace Camera {
 					int ret_size = 0;
 					int.TryParse(size_pt, out ret_size);
 					if (ret_size > 0) {
-						shape.Width = (float)ret_size;
+						shape.Width = ret_size;
 					}
 					ret = true;
 				}
@@ -277,7 +276,7 @@ namespace Camera {
 		}
 
 		//--------------------------------------------------------------------------
-		// Camera_Save
+		// CameraSave
 		//
 		// Module:      オプション - Camera設定
 		// Date:        14 Sep, 2024
@@ -337,9 +336,6 @@ namespace Camera {
 			Bitmap bitmap = null;
 			UsbCamera usbCamera = null;
 			try {
-				Stopwatch stopWatch = new Stopwatch();
-				stopWatch.Start();
-
 				//カメラ情報を取得
 				if (UsbCamera.FindDevices().Length == 0) {
 					return ret;
@@ -373,7 +369,6 @@ namespace Camera {
 				// The file holds BMP data, as its .BMP name says.
 				bitmap.Save(filePath, System.Drawing.Imaging.ImageFormat.Bmp);
 
-				stopWatch.Stop();
 				ret = true;
 			} catch (Exception e1) {
 				MessageBox.Show(e1.Message, SequenceMaker.Properties.Resources.AppName, MessageBoxButtons.OK);

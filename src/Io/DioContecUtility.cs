@@ -19,53 +19,51 @@ namespace Io
         //     取得結果。true 成功。false 失敗。
         public bool GetDriverInfo()
         {
-            string str = "SYSTEM\\CurrentControlSet\\Control\\Class\\";
-            bool flag = false;
+            string classListKeyPath = "SYSTEM\\CurrentControlSet\\Control\\Class\\";
+            bool retValue = false;
             try
             {
                 DioContecInfoList.Clear();
-                RegistryKey registryKey = null;
                 // On a 64-bit OS the 64-bit registry view is opened explicitly, so a 32-bit
                 // process still sees the real device class keys instead of the redirected view.
-                registryKey = ((!System.Environment.Is64BitOperatingSystem) ? RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32) : RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64));
-                RegistryKey registryKey2 = registryKey.OpenSubKey(str);
-                if (registryKey2 != null)
+                RegistryKey lmKey = System.Environment.Is64BitOperatingSystem ? RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64) : RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+                RegistryKey classListKey = lmKey.OpenSubKey(classListKeyPath);
+                if (classListKey != null)
                 {
-                    string[] subKeyNames = registryKey2.GetSubKeyNames();
-                    registryKey2.Close();
-                    registryKey2.Dispose();
-                    string[] array = subKeyNames;
-                    foreach (string arg in array)
+                    string[] classNames = classListKey.GetSubKeyNames();
+                    classListKey.Close();
+                    classListKey.Dispose();
+                    foreach (string className in classNames)
                     {
-                        string text = str + arg;
-                        RegistryKey registryKey3 = registryKey.OpenSubKey(text);
-                        if (registryKey3 == null)
+                        string classKeyPath = classListKeyPath + className;
+                        RegistryKey classKey = lmKey.OpenSubKey(classKeyPath);
+                        if (classKey == null)
                         {
                             continue;
                         }
                         // Only class keys whose Class value is Contec, in any case, are scanned
                         // for devices.
-                        if (((string)registryKey3.GetValue("Class", "")).Equals("Contec", System.StringComparison.OrdinalIgnoreCase))
+                        if (((string)classKey.GetValue("Class", "")).Equals("Contec", System.StringComparison.OrdinalIgnoreCase))
                         {
-                            string[] subKeyNames2 = registryKey3.GetSubKeyNames();
-                            foreach (string text2 in subKeyNames2)
+                            string[] deviceKeyNames = classKey.GetSubKeyNames();
+                            foreach (string deviceKeyName in deviceKeyNames)
                             {
                                 try
                                 {
-                                    string text3 = text + "\\" + text2;
-                                    RegistryKey registryKey4 = registryKey.OpenSubKey(text3);
-                                    if (registryKey4 == null)
+                                    string deviceKeyPath = classKeyPath + "\\" + deviceKeyName;
+                                    RegistryKey deviceKey = lmKey.OpenSubKey(deviceKeyPath);
+                                    if (deviceKey == null)
                                     {
                                         continue;
                                     }
                                     // These casts assume the values are stored as DWORD and string; a
                                     // value of another type throws, and the catch below skips this
                                     // device key only.
-                                    int categoryType = (int)registryKey4.GetValue("CategoryType", 0);
-                                    int deviceType = (int)registryKey4.GetValue("DeviceType", 0);
-                                    string deviceName = (string)registryKey4.GetValue("DeviceName", "");
-                                    registryKey4.Close();
-                                    registryKey4.Dispose();
+                                    int categoryType = (int)deviceKey.GetValue("CategoryType", 0);
+                                    int deviceType = (int)deviceKey.GetValue("DeviceType", 0);
+                                    string deviceName = (string)deviceKey.GetValue("DeviceName", "");
+                                    deviceKey.Close();
+                                    deviceKey.Dispose();
                                     // A device is kept only when CategoryType is 3 and DeviceType is
                                     // 1, 6 or 10; the default branch's continue skips to the next
                                     // device key.
@@ -73,15 +71,12 @@ namespace Io
                                     {
                                         switch (deviceType)
                                         {
-                                            default:
-                                                if (deviceType != 10)
-                                                {
-                                                    continue;
-                                                }
-                                                break;
                                             case 1:
                                             case 6:
+                                            case 10:
                                                 break;
+                                            default:
+                                                continue;
                                         }
                                         DioContecInfoList.Add(new DioContecInfo(categoryType, deviceType, deviceName));
                                     }
@@ -94,24 +89,24 @@ namespace Io
                         }
                         // The class key is closed here only on the normal path; an exception
                         // before this point leaves it to the garbage collector.
-                        registryKey3.Close();
-                        registryKey3.Dispose();
+                        classKey.Close();
+                        classKey.Dispose();
                     }
                 }
-                if (registryKey != null)
+                if (lmKey != null)
                 {
-                    registryKey.Close();
-                    registryKey.Dispose();
+                    lmKey.Close();
+                    lmKey.Dispose();
                 }
                 if (DioContecInfoList.Count > 0)
                 {
-                    flag = true;
+                    retValue = true;
                 }
             }
             catch
             {
             }
-            return flag;
+            return retValue;
         }
 
         //

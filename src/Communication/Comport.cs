@@ -37,8 +37,7 @@ namespace Communication
       {
         if (rx1.IsMatch(d.name))
         {
-          Win32DeviceMgmt.DeviceInfo dinfo2 = d;
-          dinfo.Add(dinfo2);
+          dinfo.Add(d);
         }
       }
     }
@@ -82,10 +81,10 @@ namespace Communication
     private List<string> SortComportName(List<string> comport)
     {
       // ソート用デリゲート作成 (引数が2つでIntを返すのが仕様)
-      Comparison<string> compasion = new Comparison<string>(Compare);
+      Comparison<string> comparison = new Comparison<string>(Compare);
 
       //ソート実施
-      comport.Sort(compasion);
+      comport.Sort(comparison);
 
       return comport;
     }

@@ -460,11 +460,7 @@ namespace Communication
 		/// </summary>
 		private bool init_dcl;
 
-		/// <summary>
-		/// DeviceInfos is shared by every instance, so the open counts cover all opens of a device
-		/// name and only the last close exits the device.
-		/// </summary>
-		GBIBWDM.CgpibCs.Cgpib gpib = new GBIBWDM.CgpibCs.Cgpib();
+		GPIBWDM.CgpibCs.Cgpib gpib = new GPIBWDM.CgpibCs.Cgpib();
 
 		/// <summary>
 		/// デバイス情報を保持するクラス
@@ -503,6 +499,8 @@ namespace Communication
 
 		/// <summary>
 		/// 機器ハンドル
+		/// DeviceInfos is shared by every instance, so the open counts cover all opens of a device
+		/// name and only the last close exits the device.
 		/// </summary>
 		private static System.Collections.Generic.Dictionary<string, DeviceInfo> DeviceInfos
 			= new System.Collections.Generic.Dictionary<string, DeviceInfo>();

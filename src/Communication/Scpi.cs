@@ -501,7 +501,7 @@ namespace Communication
         /// <param name="longCompareCommand">長い比較コマンド</param>
         /// <param name="shortCompareCommand">短い比較コマンド</param>
         /// <returns>比較結果[true：一致 false：不一致]</returns>
-        private bool ComapreCommand(
+        private bool CompareCommand(
                                     List<string> longSearchCommand,
                                     List<string> shortSearchCommand,
                                     List<string> longCompareCommand,
@@ -581,19 +581,19 @@ namespace Communication
                 // level when the whole table fails.
                 if(matchType == MatchType.CommandAndParameter)
                 {
-                    result = this.ComapreCommand(longSearchCommand, shortSearchCommands, this.ScpiCommands[i].LongCommand, this.ScpiCommands[i].ShortCommand)
+                    result = this.CompareCommand(longSearchCommand, shortSearchCommands, this.ScpiCommands[i].LongCommand, this.ScpiCommands[i].ShortCommand)
                           && (searchParameter.Equals(this.ScpiCommands[i].Parameter, StringComparison.OrdinalIgnoreCase));
                 }
                 else if(matchType == MatchType.NoParameter)
                 {
                     // Requires the entry to have no parameter but ignores the input's parameter,
                     // so a parameterless entry answers the command sent with any value.
-                    result = this.ComapreCommand(longSearchCommand, shortSearchCommands, this.ScpiCommands[i].LongCommand, this.ScpiCommands[i].ShortCommand)
+                    result = this.CompareCommand(longSearchCommand, shortSearchCommands, this.ScpiCommands[i].LongCommand, this.ScpiCommands[i].ShortCommand)
                           && ("".Equals(this.ScpiCommands[i].Parameter, StringComparison.OrdinalIgnoreCase));
                 }
                 else
                 {
-                    result = this.ComapreCommand(longSearchCommand, shortSearchCommands, this.ScpiCommands[i].LongCommand, this.ScpiCommands[i].ShortCommand);
+                    result = this.CompareCommand(longSearchCommand, shortSearchCommands, this.ScpiCommands[i].LongCommand, this.ScpiCommands[i].ShortCommand);
                }
 
                 if (result == true)

@@ -181,7 +181,7 @@ namespace Communication
 			// Collects bytes until a terminator, END, timeout, abort or read error occurs, and
 			// returns true only when a message completes.
 			bool bRet = false;
-			char char1 = '\0';
+			char rcv = '\0';
 			var timeout = new Stopwatch();
 			var doEvents = new Stopwatch();
 			Byte[] strBuf = new Byte[1];
@@ -204,16 +204,16 @@ namespace Communication
 						// raw byte is what gets stored, and the whole message is decoded with
 						// charset at the end.
 						strBuf = Session.IO.Read(1);
-						char1 = Encoding.Default.GetString(strBuf).ToCharArray()[0];
+						rcv = Encoding.Default.GetString(strBuf).ToCharArray()[0];
 
 						// 0x0a 後に 0x0d, 0x0a の処理対応
-						if (ms.Length != 0 || (!(rcv_back == '\r' && char1 == '\n') && !(rcv_back == 0 && char1 == '\n')))
+						if (ms.Length != 0 || (!(rcv_back == '\r' && rcv == '\n') && !(rcv_back == 0 && rcv == '\n')))
 						{
 							// 制御文字ならばターミネータかチェックする
-							if (Char.IsControl(char1))
+							if (Char.IsControl(rcv))
 							{
 								// ターミネータならば
-								if (IsTerminator(char1))
+								if (IsTerminator(rcv))
 								{
 									break;
 								}
@@ -247,7 +247,7 @@ namespace Communication
 					if (e.HResult == unchecked((int)0x80040015))
 					{
 						// 制御文字ならばターミネータかチェックする
-						if (IsTerminator(char1))
+						if (IsTerminator(rcv))
 						{
 							break;
 						}

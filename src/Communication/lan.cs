@@ -50,8 +50,8 @@ namespace Communication
             {
                 // The Winsock code is appended only when nonzero, e.g. "message(10061)"; a zero
                 // code leaves just the exception text.
-                int sizeErrorCode = WSAGetLastError();
-                errMsg = sizeErrorCode == 0 ? e.Message : string.Format("{0}({1:D})", e.Message, sizeErrorCode);
+                int errorCode = WSAGetLastError();
+                errMsg = errorCode == 0 ? e.Message : string.Format("{0}({1:D})", e.Message, errorCode);
                 LanSocket?.Close();
             }
             return ret;

@@ -1,4 +1,4 @@
-/* Stand-in for CONTEC's GPIB WDM library (CGPIB.DLL): the calls CGpib.cs passes on for
+/* Stand-in for CONTEC's GPIB WDM library (CGPIB.DLL): the calls Cgpib.cs passes on for
    GPIB_CONTEC_WDM. The board is the bus master; every device reaches the simulated instrument over
    TCP. Return codes: 0 done, 20994 time-out, other values errors. */
 #include <stdio.h>

@@ -49,18 +49,18 @@ namespace Communication
                 if (matchType == MatchType.CommandAndParameter)
                 {
                     // パラメータありのコマンドの場合
-                    isScpiCommandMatch = ComapreCommand(longSearchCommand, shortSearchCommands, ScpiCommands[i].LongCommand, ScpiCommands[i].ShortCommand) &&
+                    isScpiCommandMatch = CompareCommand(longSearchCommand, shortSearchCommands, ScpiCommands[i].LongCommand, ScpiCommands[i].ShortCommand) &&
                                          searchParameter.Equals(ScpiCommands[i].Parameter, StringComparison.OrdinalIgnoreCase);
                 }
                 else if (matchType == MatchType.NoParameter)
                 {
                     // パラメータなしのコマンドの場合
-                    isScpiCommandMatch = ComapreCommand(longSearchCommand, shortSearchCommands, ScpiCommands[i].LongCommand, ScpiCommands[i].ShortCommand) &&
+                    isScpiCommandMatch = CompareCommand(longSearchCommand, shortSearchCommands, ScpiCommands[i].LongCommand, ScpiCommands[i].ShortCommand) &&
                                          "".Equals(ScpiCommands[i].Parameter, StringComparison.OrdinalIgnoreCase);
                 }
                 else
                 {
-                    isScpiCommandMatch = ComapreCommand(longSearchCommand, shortSearchCommands, ScpiCommands[i].LongCommand, ScpiCommands[i].ShortCommand);
+                    isScpiCommandMatch = CompareCommand(longSearchCommand, shortSearchCommands, ScpiCommands[i].LongCommand, ScpiCommands[i].ShortCommand);
                 }
 
                 if (isScpiCommandMatch == true)
@@ -125,7 +125,7 @@ namespace Communication
             {
                 // Reading the register clears it, so a second *ESR? returns 0 unless new events
                 // were set.
-                response = ((byte)Sesr).ToString("D");
+                response = Sesr.ToString("D");
 
                 // 標準イベント・ステータス・レジスタを呼んだらクリア
                 Sesr = 0;
@@ -180,7 +180,7 @@ namespace Communication
             else if (searchCommand.Equals("*STB?", StringComparison.OrdinalIgnoreCase))
             {
                 // Stb is only ever cleared in this class, so this query always returns 0.
-                response = ((byte)Stb).ToString("D");
+                response = Stb.ToString("D");
             }
             else if (searchCommand.Equals("*TRG", StringComparison.OrdinalIgnoreCase))
             {   

@@ -1,7 +1,7 @@
 using System.Text;
 using System.Runtime.InteropServices;
 
-namespace GBIBWDM.CgpibCs
+namespace GPIBWDM.CgpibCs
 {
     /// <summary>
     /// Thin managed wrapper over the native CGPIB.DLL. Every method returns the library's status

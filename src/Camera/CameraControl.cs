@@ -299,7 +299,7 @@ namespace Camera {
 					Directory.CreateDirectory(fileNameTemp);
 				}
 				//ファイル名がNULLであれば、ファイル名を自動生成する
-				if (fileName == "" || !SequenceMaker.Tools.IsInvalidFileName(fileName)) {
+				if (fileName == "" || !SequenceMaker.Tools.IsValidFileName(fileName)) {
 					fileName = Path.GetFileNameWithoutExtension(workBook.Name) + "_" + workSheet.Name + DateTime.Now.ToString("_yyyy-MM-dd_HH-mm-ss-fff") + ".BMP";
 				}
 				if (!fileName.EndsWith(".BMP", StringComparison.OrdinalIgnoreCase)) {

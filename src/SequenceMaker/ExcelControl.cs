@@ -127,7 +127,7 @@ namespace SequenceMaker
         {
             // There are exactly 12 interface slots, matching the settings arrays. Every slot
             // starts closed.
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < Ribbon.InterfaceCount; i++)
             {
                 intf.Add(new Communication.Comm());
                 isopen.Add(false);
@@ -158,7 +158,7 @@ namespace SequenceMaker
             List<VirtualCommand> virtualcmds = null;
             bool scpiflag = true;
 
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < Ribbon.InterfaceCount; i++)
             {
 
 
@@ -361,7 +361,7 @@ namespace SequenceMaker
         /// <returns></returns>
         private bool InterfaceClose()
         {
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < Ribbon.InterfaceCount; i++)
             {
                 if (isopen[i])
                 {
@@ -377,7 +377,7 @@ namespace SequenceMaker
         /// </summary>
         private void InterfaceAbort()
         {
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < Ribbon.InterfaceCount; i++)
             {
                 if (isopen[i])
                 {
@@ -503,7 +503,7 @@ namespace SequenceMaker
         {
             string str;
             ReadCell(out str, rng, idx, -1);
-            for (int ii = 0; ii < 12; ii++)
+            for (int ii = 0; ii < Ribbon.InterfaceCount; ii++)
             {
                 if (str == "#" + StringExtensions.StringExtensions.ValueToString(ii + 1, "G"))
                 {
@@ -681,7 +681,7 @@ namespace SequenceMaker
         private string GetfullrangeName(string range)
         {
             string fullrangename;
-            string bookname = execcell.Parent.Name;
+            string sheetname = execcell.Parent.Name;
             if (range.Contains("!"))
             {
                 if (range.StartsWith("'") == true)
@@ -701,7 +701,7 @@ namespace SequenceMaker
             else
             {
                 // "$A$4"
-                fullrangename = "'" + bookname + "'!" + range;
+                fullrangename = "'" + sheetname + "'!" + range;
             }
 
             return fullrangename;
@@ -1434,7 +1434,7 @@ namespace SequenceMaker
             {
                 if (exec)
                 {
-                    bool Receive = CompareKeyword(command, new string[] { "#MACRO?(" }) ? true : false;
+                    bool Receive = CompareKeyword(command, new string[] { "#MACRO?(" });
                     buff = GetCommandParameter(command);
 
                     string[] argarrey = Regex.Split(buff, @"\s*,\s*(?=(?:[^""]*""[^""]*"")*[^""]*$)");
@@ -1476,7 +1476,7 @@ namespace SequenceMaker
             {
                 if (exec)
                 {
-                    bool Receive = CompareKeyword(command, new string[] { "#EXEC?(" }) ? true : false;
+                    bool Receive = CompareKeyword(command, new string[] { "#EXEC?(" });
                     buff = GetCommandParameter(command);
 
                     string execFile = "";

@@ -23,10 +23,10 @@ namespace SequenceMaker
         {
             // Twelve slots, one per interface number 1 to 12; number n always lives at index n - 1
             // in both lists.
-            Interface = Enumerable.Repeat<Communication.Comm>(null, 12).ToList();
+            Interface = Enumerable.Repeat<Communication.Comm>(null, Ribbon.InterfaceCount).ToList();
             // IsOpen is the only open/closed record. Close, send and receive check it before
             // touching the Interface slot.
-            IsOpen = Enumerable.Repeat(false, 12).ToList();
+            IsOpen = Enumerable.Repeat(false, Ribbon.InterfaceCount).ToList();
         }
 
         /* 継承したメソッド */
@@ -123,11 +123,11 @@ namespace SequenceMaker
             }
             // Interface numbers are 1-based to match the twelve slots. Command numbers run 1 to
             // 100, the same count CreateInterfaceParameter uses.
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
-            if ((commandNo < 1) || (commandNo > 100))
+            if ((commandNo < 1) || (commandNo > Ribbon.VirtualInterfaceCommandCount))
             {
                 return ExportFunctionReturnCode.CommandNoOutOfRange;
             }
@@ -143,11 +143,11 @@ namespace SequenceMaker
             {
                 return ExportFunctionReturnCode.ArgumentTypeDifferent;
             }
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
-            if ((commandNo < 1) || (commandNo > 100))
+            if ((commandNo < 1) || (commandNo > Ribbon.VirtualInterfaceCommandCount))
             {
                 return ExportFunctionReturnCode.CommandNoOutOfRange;
             }
@@ -162,7 +162,7 @@ namespace SequenceMaker
             {
                 return ExportFunctionReturnCode.ArgumentTypeDifferent;
             }
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
@@ -178,7 +178,7 @@ namespace SequenceMaker
             {
                 return ExportFunctionReturnCode.ArgumentTypeDifferent;
             }
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
@@ -259,10 +259,10 @@ namespace SequenceMaker
                 // the lists up to 12 interfaces, 100 commands and 6 delimiters before the
                 // Initialize calls reset the fixed entries. The pad must run first, or the fixed
                 // slots may not exist yet.
-                sequenceMakerParameter.AdjustInterfaceParameter(12, 100);
-                sequenceMakerParameter.AdjustVirtualCommand(100);
+                sequenceMakerParameter.AdjustInterfaceParameter(Ribbon.InterfaceCount, Ribbon.VirtualInterfaceCommandCount);
+                sequenceMakerParameter.AdjustVirtualCommand(Ribbon.VirtualInterfaceCommandCount);
                 sequenceMakerParameter.InitializeVirtualCommand();
-                sequenceMakerParameter.OptionParameter.AdjustSeparateDelimiter(6);
+                sequenceMakerParameter.OptionParameter.AdjustSeparateDelimiter(Ribbon.SeparateDelimiterCount);
                 // This overwrites delimiters 0 to 2 with their fixed values, so values for those
                 // slots in the file are discarded.
                 sequenceMakerParameter.OptionParameter.InitializeSeparateDelimiter();
@@ -308,7 +308,7 @@ namespace SequenceMaker
         public OptionParameter CreateOptionParameter()
         {
             // Six delimiter slots, the same count ReadSequenceMakerSetting pads to.
-            return new OptionParameter(6);
+            return new OptionParameter(Ribbon.SeparateDelimiterCount);
         }
 
         public VirtualCommand CreateVirtualCommand()
@@ -318,14 +318,14 @@ namespace SequenceMaker
 
         public InterfaceParameter CreateInterfaceParameter()
         {
-            return new InterfaceParameter(100);
+            return new InterfaceParameter(Ribbon.VirtualInterfaceCommandCount);
         }
 
         public SequenceMakerParameter CreateSequenceMakerParameter()
         {
             // 12 interfaces, 100 commands each and 6 delimiters, matching the range checks and the
             // read-side padding.
-            return new SequenceMakerParameter(12, 100, 6);
+            return new SequenceMakerParameter(Ribbon.InterfaceCount, Ribbon.VirtualInterfaceCommandCount, Ribbon.SeparateDelimiterCount);
         }
 
         public BinaryData CreateBinaryData()
@@ -336,7 +336,7 @@ namespace SequenceMaker
         // InterfaceOpen() インターフェースのオープン
         public Int32 InterfaceOpen(Int32 interfaceNo)
         {
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
@@ -526,7 +526,7 @@ namespace SequenceMaker
 
         public Int32 InterfaceClose(Int32 interfaceNo)
         {
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
@@ -544,7 +544,7 @@ namespace SequenceMaker
 
         public Int32 SendMessage(Int32 interfaceNo, string sendMessage)
         {
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
@@ -562,7 +562,7 @@ namespace SequenceMaker
 
         public Int32 SendBinary(Int32 interfaceNo, byte[] sendMessage)
         {
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
@@ -580,7 +580,7 @@ namespace SequenceMaker
 
         public Int32 ReceiveMessage(Int32 interfaceNo, ref string receiveMessage, double timeout = double.NaN)
         {
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
@@ -625,7 +625,7 @@ namespace SequenceMaker
 
         public Int32 SendReceiveMessage(Int32 interfaceNo, string sendMessage, ref string receiveMessage, double timeout = double.NaN)
         {
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
@@ -669,7 +669,7 @@ namespace SequenceMaker
             {
                 return ExportFunctionReturnCode.ArgumentTypeDifferent;
             }
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }
@@ -717,7 +717,7 @@ namespace SequenceMaker
             {
                 return ExportFunctionReturnCode.ArgumentTypeDifferent;
             }
-            if ((interfaceNo < 1) || (interfaceNo > 12))
+            if ((interfaceNo < 1) || (interfaceNo > Ribbon.InterfaceCount))
             {
                 return ExportFunctionReturnCode.InterfaceNoOutOfRange;
             }

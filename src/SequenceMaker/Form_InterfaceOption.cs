@@ -187,7 +187,7 @@ namespace SequenceMaker
 
             // Each control gets its own copy of the list, so changes inside one control do not
             // reach the others or this field.
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < Ribbon.InterfaceCount; i++)
             {
                 ((UserControl_InterfaceOption)interfaceOptions[i]).ComportList
                     = new List<string>(comportList);
@@ -196,7 +196,7 @@ namespace SequenceMaker
 
         private void UpdateRsComportSelectedItemIndex()
         {
-            for (int io = 0; io < 12; io++)
+            for (int io = 0; io < Ribbon.InterfaceCount; io++)
             {
                 ((UserControl_InterfaceOption)interfaceOptions[io])
                     .UpdateRsComportSelectedItemIndex(io);
@@ -227,7 +227,7 @@ namespace SequenceMaker
 
             // Unlike the COM port list, an empty VISA list gets no placeholder, so the controls
             // can receive an empty list.
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < Ribbon.InterfaceCount; i++)
             {
                 ((UserControl_InterfaceOption)interfaceOptions[i]).VisaaddressList = new List<string>(visaaddressList);
             }
@@ -287,7 +287,7 @@ namespace SequenceMaker
 
         private void UpdateContecDeviceNameSelectedItemIndex()
         {
-            for (int io = 0; io < 12; io++)
+            for (int io = 0; io < Ribbon.InterfaceCount; io++)
             {
                 ((UserControl_InterfaceOption)interfaceOptions[io])
                     .UpdateRsComportSelectedItemIndex(io);
@@ -299,7 +299,7 @@ namespace SequenceMaker
             System.Windows.Forms.SaveFileDialog sfDialog = new System.Windows.Forms.SaveFileDialog();
             sfDialog.Filter = Properties.Resources.CaptionFilterSettingFile;
             sfDialog.Title = Properties.Resources.CaptionSaveSetting;
-            sfDialog.FileName = "SequenceMakerDefault.xml";
+            sfDialog.FileName = Ribbon.DefaultSettingFile;
             sfDialog.RestoreDirectory = true;
 
             // ダイアログを表示する
@@ -315,7 +315,7 @@ namespace SequenceMaker
 
             // 設定ファイルを出力する
             ExportFunctions cExport = new ExportFunctions();
-            object cParam = new SequenceMakerParameter(12, 100, 6);
+            object cParam = new SequenceMakerParameter(Ribbon.InterfaceCount, Ribbon.VirtualInterfaceCommandCount, Ribbon.SeparateDelimiterCount);
             cExport.GetSequenceMakerSetting(ref cParam);
 
             // A non-zero return means the write failed; the message shows the error text followed
@@ -347,7 +347,7 @@ namespace SequenceMaker
 
             // 設定ファイルを読み込む
             ExportFunctions cExport = new ExportFunctions();
-            object cParam = new SequenceMakerParameter(12, 100, 6);
+            object cParam = new SequenceMakerParameter(Ribbon.InterfaceCount, Ribbon.VirtualInterfaceCommandCount, Ribbon.SeparateDelimiterCount);
             // Zero means the file was read; only then are the values put into settings and shown
             // in the controls. The new values are not saved at this point but when the form
             // closes.
@@ -398,7 +398,7 @@ namespace SequenceMaker
         {
             // Each control writes its own slot io; the six delimiter boxes below map to indices 0
             // to 5, so the stored delimiter collection must have at least six entries.
-            for (int io = 0; io < 12; io++)
+            for (int io = 0; io < Ribbon.InterfaceCount; io++)
             {
                 ((UserControl_InterfaceOption)interfaceOptions[io]).SaveSettings(io);
             }
@@ -440,7 +440,7 @@ namespace SequenceMaker
             // load, unlike COM ports and VISA addresses.
             UpdateContecDeviceName();
 
-            for (int io = 0; io < 12; io++)
+            for (int io = 0; io < Ribbon.InterfaceCount; io++)
             {
                 ((UserControl_InterfaceOption)interfaceOptions[io]).LoadSettings(io);
             }

@@ -20,7 +20,7 @@ namespace SequenceMaker
     public partial class Ribbon : Microsoft.Office.Tools.Ribbon.RibbonBase
     {
         /// <summary>
-        /// Unnamed count constant; nothing in this part of the class reads it.
+        /// Number of separator delimiters in a settings file's option list.
         /// </summary>
         public const int SeparateDelimiterCount = 6;
 

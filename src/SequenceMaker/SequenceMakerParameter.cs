@@ -57,19 +57,19 @@ namespace SequenceMaker
         /// </summary>
         public int InterfaceType
         {
-            set { if ((value >= 0) && (value <= 6)) _InterfaceType = value; }
+            set { if ((value >= 0) && (value <= (int)INTERFACE_TYPE.VIRTUAL)) _InterfaceType = value; }
             get { return _InterfaceType; }
         }
 
         public int Terminator
         {
-            set { if ((value >= 0) && (value <= 3)) _Terminator = value; }
+            set { if ((value >= 0) && (value <= (int)Communication.Comm.TERM.LF)) _Terminator = value; }
             get { return _Terminator; }
         }
 
         public int Charset
         {
-            set { if ((value >= 0) && (value <= 2)) _Charset = value; }
+            set { if ((value >= 0) && (value <= (int)Communication.Comm.CHARSET.SJIS)) _Charset = value; }
             get { return _Charset; }
         }
 

@@ -239,11 +239,11 @@ namespace SequenceMaker
         }
 
         /// <summary>
-        /// 不適切なファイル名かどうか
+        /// 適切なファイル名かどうか
         /// </summary>
         /// <param name="fileName">ファイル名</param>
         /// <returns>適切な場合はtrue、不適切な場合はfalse</returns>
-        public static bool IsInvalidFileName(string fileName)
+        public static bool IsValidFileName(string fileName)
         {
             bool bRet = true;
             // Matches any control character or any of < > : " / \ | ? *. It also matches a

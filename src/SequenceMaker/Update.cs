@@ -260,7 +260,7 @@ namespace SequenceMaker
             return ret;
         }
 
-        private int GetVersionInterger(string _str_brilavel_ver)
+        private int GetVersionInteger(string _str_brilavel_ver)
         {
             int ret = 0;
 

@@ -199,12 +199,12 @@ namespace SequenceMaker
         {
             // Interface indexes 1 to 6 each enable exactly one group, in the order of these
             // comparisons, while 0 or no selection (-1) disables them all.
-            groupBoxRsComport.Enabled = (comboBoxInterface.SelectedIndex == 1);
-            groupBoxLan.Enabled = (comboBoxInterface.SelectedIndex == 2);
-            groupBoxGpibNi.Enabled = (comboBoxInterface.SelectedIndex == 3);
-            groupBoxGpibContec.Enabled = (comboBoxInterface.SelectedIndex == 4);
-            groupBoxVisa.Enabled = (comboBoxInterface.SelectedIndex == 5);
-            groupBoxVirtual.Enabled = (comboBoxInterface.SelectedIndex == 6);
+            groupBoxRsComport.Enabled = (comboBoxInterface.SelectedIndex == (int)INTERFACE_TYPE.RS_USB);
+            groupBoxLan.Enabled = (comboBoxInterface.SelectedIndex == (int)INTERFACE_TYPE.LAN);
+            groupBoxGpibNi.Enabled = (comboBoxInterface.SelectedIndex == (int)INTERFACE_TYPE.GPIB_NI);
+            groupBoxGpibContec.Enabled = (comboBoxInterface.SelectedIndex == (int)INTERFACE_TYPE.GPIB_CONTEC);
+            groupBoxVisa.Enabled = (comboBoxInterface.SelectedIndex == (int)INTERFACE_TYPE.VISA);
+            groupBoxVirtual.Enabled = (comboBoxInterface.SelectedIndex == (int)INTERFACE_TYPE.VIRTUAL);
         }
 
         /// <summary>

@@ -20,8 +20,8 @@ namespace SequenceMaker
             bool result = false;
 
             // Settings are laid out for 12 links; this loop only proves that at least one link is
-            // not IFT_NONE.
-            for (int ifcNo = 0; ifcNo < 12; ifcNo++)
+            // not INTERFACE_TYPE.NONE.
+            for (int ifcNo = 0; ifcNo < Ribbon.InterfaceCount; ifcNo++)
             {
                 if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) != (int)INTERFACE_TYPE.NONE)
                 {
@@ -29,9 +29,9 @@ namespace SequenceMaker
                 }
                 else
                 {
-                    // Reached only when every link up to the last is IFT_NONE, so nothing is
+                    // Reached only when every link up to the last is INTERFACE_TYPE.NONE, so nothing is
                     // configured at all.
-                    if (ifcNo == 12 - 1)
+                    if (ifcNo == Ribbon.InterfaceCount - 1)
                     {
                         MessageBox.Show(Properties.Resources.MsgCheckInterfaceNone, Properties.Resources.AppName);
                         return result;
@@ -41,7 +41,7 @@ namespace SequenceMaker
 
             // Per-link field checks run in link order, so the message always names the
             // lowest-numbered link that fails.
-            for (int ifcNo = 0; ifcNo < 12; ifcNo++)
+            for (int ifcNo = 0; ifcNo < Ribbon.InterfaceCount; ifcNo++)
             {
                 if (int.Parse(Properties.Settings.Default.Interface[ifcNo]) == (int)INTERFACE_TYPE.RS_USB)
                 {
@@ -210,9 +210,9 @@ namespace SequenceMaker
 
             // i stops at 10 because k always starts one past it, so the last index is covered only
             // as k.
-            for (i = 0; i < 12 - 1; i++)
+            for (i = 0; i < Ribbon.InterfaceCount - 1; i++)
             {
-                for (k = i + 1; k < 12; k++)
+                for (k = i + 1; k < Ribbon.InterfaceCount; k++)
                 {
                     if (int.Parse(Properties.Settings.Default.Interface[i]) == (int)INTERFACE_TYPE.RS_USB &&
                         int.Parse(Properties.Settings.Default.Interface[k]) == (int)INTERFACE_TYPE.RS_USB)

@@ -425,7 +425,7 @@ namespace SequenceMaker
                 ExportFunctions exportFunctions = new ExportFunctions();
                 // The object is created with the current interface and command counts and is
                 // passed by reference as object, so ReadSequenceMakerSetting fills this instance.
-                object setting = new SequenceMakerParameter(InterfaceCount, VirtualInterfaceCommandCount, 6);
+                object setting = new SequenceMakerParameter(InterfaceCount, VirtualInterfaceCommandCount, SeparateDelimiterCount);
 
                 // A return value of 0 means the read succeeded. Only then is the result cast back
                 // and applied.

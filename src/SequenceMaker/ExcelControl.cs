@@ -142,7 +142,7 @@ namespace SequenceMaker
         private bool InterfaceOpen()
         {
             bool ret;
-            int vid, vid2;
+            int majorPart, minorPart;
             string devno = "", spdno = "";
             string term = "";
             string charset = "";
@@ -209,13 +209,13 @@ namespace SequenceMaker
                             }
                             else
                             {
-                                vid = vid2 = 0;
-                                if (Communication.GPIB_NI.GetVersionNumber(ref vid, ref vid2) == false)
+                                majorPart = minorPart = 0;
+                                if (Communication.GPIB_NI.GetVersionNumber(ref majorPart, ref minorPart) == false)
                                 {
                                     ret = false;
                                     MessageBox.Show(Properties.Resources.MsgCheckDriverNI, Properties.Resources.AppName);
                                 }
-                                else if (vid < 17 || (vid == 17 && vid2 < 6))
+                                else if (majorPart < 17 || (majorPart == 17 && minorPart < 6))
                                 {
                                     ret = false;
                                     MessageBox.Show(Properties.Resources.MsgUpdateDriverNI, Properties.Resources.AppName);
@@ -1437,16 +1437,16 @@ namespace SequenceMaker
                     bool Receive = CompareKeyword(command, new string[] { "#MACRO?(" });
                     buff = GetCommandParameter(command);
 
-                    string[] argarrey = Regex.Split(buff, @"\s*,\s*(?=(?:[^""]*""[^""]*"")*[^""]*$)");
-                    for (int ii = 0; ii < argarrey.Length; ii++)
+                    string[] argArray = Regex.Split(buff, @"\s*,\s*(?=(?:[^""]*""[^""]*"")*[^""]*$)");
+                    for (int ii = 0; ii < argArray.Length; ii++)
                     {
-                        argarrey[ii] = argarrey[ii].Trim('"');
+                        argArray[ii] = argArray[ii].Trim('"');
                     }
                     // Run関数は可変長引数なので、オプションパラメータでもObject型を渡す必要がある。
                     object[] args = Enumerable.Repeat(Type.Missing, 31).ToArray();
                     // オブジェクト配列にコピー（分岐処理）
-                    int arglen = (argarrey.Length > args.Length ? args.Length : argarrey.Length);
-                    Array.Copy(argarrey, 0, args, 0, arglen);
+                    int arglen = (argArray.Length > args.Length ? args.Length : argArray.Length);
+                    Array.Copy(argArray, 0, args, 0, arglen);
                     try
                     {
                         if (Receive)

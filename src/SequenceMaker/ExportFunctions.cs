@@ -347,7 +347,7 @@ namespace SequenceMaker
                 return ExportFunctionReturnCode.InterfaceOpend;
             }
 
-            Int32 version1, version2;
+            Int32 majorPart, minorPart;
             var address = "";
             var port = "";
             var term = "";
@@ -405,14 +405,14 @@ namespace SequenceMaker
                     }
                     // The version outputs start at zero in case GetVersionNumber leaves them
                     // unset.
-                    version1 = version2 = 0;
-                    if (!Communication.GPIB_NI.GetVersionNumber(ref version1, ref version2))
+                    majorPart = minorPart = 0;
+                    if (!Communication.GPIB_NI.GetVersionNumber(ref majorPart, ref minorPart))
                     {
                         return ExportFunctionReturnCode.DriverVersionOutOfDate;
                     }
                     // The driver must be at least version 17.6. For example, 17.5 is rejected
                     // while 17.6 and 18.0 pass.
-                    if (version1 < 17 || (version1 == 17 && version2 < 6))
+                    if (majorPart < 17 || (majorPart == 17 && minorPart < 6))
                     {
                         return ExportFunctionReturnCode.DriverVersionOutOfDate;
                     }
